@@ -1,0 +1,16 @@
+namespace NoSQLManager.Cassandra.Views
+{
+	public delegate void RegisterServerViewHostsChangedDelegate();
+
+	public enum OptionsViewPage : int
+	{
+		/// <summary>
+		/// None, the first member, is the enum's default value of 0.
+		/// </summary>
+		None,
+		CQLEditor,
+		TableEditor,
+		Preferences,
+		DataView
+	}
+}

@@ -1,0 +1,10 @@
+namespace ALRATO.MVPCommon.ExportDataWizard
+{
+    public enum ExportDataWizardFileType
+    {
+        Json,
+        Xml,
+        Csv,
+        Xlsx
+    }
+}

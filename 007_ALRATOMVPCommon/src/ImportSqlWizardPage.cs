@@ -1,0 +1,11 @@
+namespace ALRATO.MVPCommon
+{
+    public enum ImportSqlWizardPage
+    {
+        DatabaseType,
+        Connection,
+        Tables,
+        Settings,
+        Finish
+    }
+}

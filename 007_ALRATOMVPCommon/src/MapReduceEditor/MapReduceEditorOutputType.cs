@@ -1,0 +1,10 @@
+namespace ALRATO.MVPCommon.MapReduceEditor
+{
+    public enum MapReduceEditorOutputType
+    {
+        Inline,
+        Replace,
+        Merge,
+        Reduce
+    }
+}

@@ -1,0 +1,7 @@
+namespace ALRATO.MVPCommon.Workarea
+{
+    public interface IWorkareaSchemaItem
+    {
+        string SchemaName { get; }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Text;
+using System.Linq;
+
+namespace ALRATO.Utils;
+
+public static class FontUtil
+{
+	public static IEnumerable<string> GetFontNames()
+	{
+		InstalledFontCollection ifc = new InstalledFontCollection();
+		return ifc.Families.Select(f => f.Name);
+	}
+	
+	public static readonly string[] DefualtFonts =
+	[
+		"Tahoma",
+		"serif",
+		"monospace",
+		"Arial",
+		"Helvetica",
+		"Times New Roman",
+		"Courier New",
+		SystemFonts.DefaultFont.Name
+	];
+}

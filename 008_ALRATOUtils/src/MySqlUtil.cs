@@ -1,0 +1,9 @@
+namespace ALRATO.Utils;
+
+public static class MySqlUtil
+{
+	public static string QuoteIdent(string name)
+	{
+		return StringUtil.QuoteString(name, '`');
+	}
+}

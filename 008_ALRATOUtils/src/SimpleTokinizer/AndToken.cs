@@ -1,0 +1,8 @@
+namespace ALRATO.Utils.SimpleTokinizer;
+
+public class AndToken : Token
+{
+	public AndToken() : base("&")
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace ALRATO.Utils.SimpleTokinizer;
+
+public class AtToken : Token
+{
+	public AtToken() : base("@")
+	{
+	}
+}

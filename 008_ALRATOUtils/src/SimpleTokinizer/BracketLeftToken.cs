@@ -1,0 +1,8 @@
+namespace ALRATO.Utils.SimpleTokinizer;
+
+public class BracketLeftToken : Token
+{
+	public BracketLeftToken() : base("(")
+	{
+	}
+}

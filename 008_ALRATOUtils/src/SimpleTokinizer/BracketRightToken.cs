@@ -1,0 +1,8 @@
+namespace ALRATO.Utils.SimpleTokinizer;
+
+public class BracketRightToken : Token
+{
+	public BracketRightToken() : base(")")
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace ALRATO.Utils.SimpleTokinizer;
+
+public class DotToken : Token
+{
+	public DotToken() : base(".")
+	{
+	}
+}

@@ -1,0 +1,12 @@
+namespace ALRATO.Utils.SimpleTokinizer
+{
+    /// <summary>
+    /// Token for a single "=" character; its text is fixed.
+    /// </summary>
+    public class EqualToken : Token
+    {
+        public EqualToken() : base("=")
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ALRATO.Utils.SimpleTokinizer;
+
+public class SemicolonToken : Token
+{
+	public SemicolonToken() : base(";")
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ALRATO.Utils.SimpleTokinizer;
+
+public class TokenConversionException : Exception
+{
+	public TokenConversionException(string value, string type) : base("Unable to convert '" + value + "' to " + type + " type.")
+	{
+	}
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Drawing;
+using System.IO;
+using Avalonia;
+using Avalonia.Media.Imaging;
+using Avalonia.Platform;
+
+namespace ALRATO.Views.AvaloniaUI
+{
+    public static class ResourceLoader
+    {
+        public static System.Drawing.Bitmap LoadBitmap(string uri)
+        {
+            using (Stream stream = OpenStream(uri))
+                return new System.Drawing.Bitmap(stream);
+        }
+        
+        public static IBitmap LoadAvaloniaBitmap(string uri)
+        {
+            using (Stream stream = OpenStream(uri))
+                return new Avalonia.Media.Imaging.Bitmap(stream);
+        }
+        
+        /// <summary>
+        /// No Images prefix is added here, so uri must already be a full avares URI.
+        /// </summary>
+        public static bool Exists(string uri)
+        {
+            var assetLoader = AvaloniaLocator.Current.GetService<IAssetLoader>();
+            return assetLoader.Exists(new Uri(uri));
+        }
+
+        private static Stream OpenStream(string uri)
+        {
+            var assetLoader = AvaloniaLocator.Current.GetService<IAssetLoader>();
+            // Bare names are resolved against the Images folder of the ALRATO.Views.AvaloniaUI
+            // assembly, while full avares URIs pass through unchanged.
+            if (!uri.StartsWith("avares://"))
+                uri = "avares://ALRATO.Views.AvaloniaUI/Images/" + uri;
+            return assetLoader.Open(new Uri(uri));
+        }
+    }
+}
