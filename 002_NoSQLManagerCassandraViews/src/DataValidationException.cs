@@ -8,7 +8,7 @@ namespace NoSQLManager.Cassandra.Views
 	/// that handler's message text.
 	/// </summary>
 	[Serializable]
-	internal class DataValidationException : Exception
+	public class DataValidationException : Exception
 	{
 		public DataValidationException()
 		{

@@ -1,7 +1,5 @@
 namespace NoSQLManager.Cassandra.Views
 {
-	public delegate void RegisterServerViewHostsChangedDelegate();
-
 	public enum OptionsViewPage : int
 	{
 		/// <summary>

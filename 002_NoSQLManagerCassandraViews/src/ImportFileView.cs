@@ -5,12 +5,6 @@ using ALRATO.MVP.Views.WindowManager;
 
 namespace NoSQLManager.Cassandra.Views
 {
-	/// <summary>
-	/// Raised when the user changes the mapping of a file column; the parameter names the file
-	/// column.
-	/// </summary>
-	public delegate void ImportFileViewColumnChangedEvent(string filedName, string dataType, string tableColumn);
-
 	public interface IImportFileView : IWindowView
 	{
 		event ImportFileViewFileTypeChangedDelegate OnFileTypeChanged;

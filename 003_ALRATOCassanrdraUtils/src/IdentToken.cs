@@ -1,4 +1,4 @@
-using ALRATO.Utils;
+using SimpleTokinizer = ALRATO.Utils.SimpleTokinizer;
 
 namespace ALRATO.CassanrdraUtils {
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-using ALRATO.Utils;
+using SimpleTokinizer = ALRATO.Utils.SimpleTokinizer;
 
 namespace ALRATO.CassanrdraUtils {
     /// <summary>

@@ -7,6 +7,7 @@ using System.Net;
 using System.Numerics;
 using System.Text;
 using Cassandra;
+using Geometry = Cassandra.Geometry;
 using ALRATO.Utils;
 
 namespace ALRATO.CassanrdraUtils

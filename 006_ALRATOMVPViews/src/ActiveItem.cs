@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace ALRATO.MVP.Views
 {
@@ -11,7 +12,7 @@ namespace ALRATO.MVP.Views
 		/// Stores the value and notifies only on a real change, so two nulls count as equal. With
 		/// LockChanges set, the field still updates silently.
 		/// </summary>
-		public void SetAndNotify<T>(ref T field, T value, string propertyName)
+		public void SetAndNotify<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
 		{
 			if (field == null && value == null)
 				return;
