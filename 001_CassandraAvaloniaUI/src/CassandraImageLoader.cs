@@ -20,7 +20,7 @@ namespace Cassandra.AvaloniaUI
         /// <summary>
         /// Same lookup and fallback as GetImage, but returns an Avalonia bitmap.
         /// </summary>
-        internal static  Avalonia.Media.Imaging.IBitmap GetAvaloniaImage(string imageName)
+        internal static  Avalonia.Media.IImage GetAvaloniaImage(string imageName)
         {
             var res = ResPath + imageName;
             return ALRATO.Views.AvaloniaUI.ResourceLoader.Exists(res)

@@ -22,20 +22,20 @@ namespace Cassandra.AvaloniaUI
         /// Images are loaded once when the class is first used, while the colour properties return
         /// a value on each call.
         /// </summary>
-        static internal Avalonia.Media.Imaging.IBitmap TableImage { get; } = CassandraImageLoader.GetAvaloniaImage("table.png");
-        static internal Avalonia.Media.Imaging.IBitmap UdtImage { get; } = CassandraImageLoader.GetAvaloniaImage("UserType.png");
-        static internal Avalonia.Media.Imaging.IBitmap FieldImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column.png ");
-        static internal Avalonia.Media.Imaging.IBitmap FieldPrimaryKeyImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column_key.png ");
+        static internal Avalonia.Media.IImage TableImage { get; } = CassandraImageLoader.GetAvaloniaImage("table.png");
+        static internal Avalonia.Media.IImage UdtImage { get; } = CassandraImageLoader.GetAvaloniaImage("UserType.png");
+        static internal Avalonia.Media.IImage FieldImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column.png ");
+        static internal Avalonia.Media.IImage FieldPrimaryKeyImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column_key.png ");
         #endregion
         #region keyword
-        static internal Avalonia.Media.Imaging.IBitmap KeywordImage { get { return null; } }
+        static internal Avalonia.Media.IImage KeywordImage { get { return null; } }
         static internal System.Drawing.Color KeywordColor { get { return System.Drawing.Color.Blue; } }
         #endregion
         #region ident
         static internal System.Drawing.Color IdentColor { get { return System.Drawing.Color.Green; } }
         #endregion
         #region function
-        static internal Avalonia.Media.Imaging.IBitmap FunctionImage { get; } = CassandraImageLoader.GetAvaloniaImage("function.png");
+        static internal Avalonia.Media.IImage FunctionImage { get; } = CassandraImageLoader.GetAvaloniaImage("function.png");
         static internal System.Drawing.Color FunctionColor { get { return System.Drawing.Color.Maroon; } }
         #endregion
     }

@@ -18,7 +18,7 @@ namespace ALRATO.Views.AvaloniaUI
         /// </summary>
         private static Hashtable gGlyphToBitmap = new Hashtable();
 
-        public static IBitmap? ToAvaloniaBitmap(this System.Drawing.Bitmap? glyph)
+        public static IImage? ToAvaloniaBitmap(this System.Drawing.Bitmap? glyph)
         {
             return GetAvaloniaBitmap(glyph);
         }
@@ -28,13 +28,13 @@ namespace ALRATO.Views.AvaloniaUI
             return GetAvaloniaImage(glyph);
         }
 
-        public static IBitmap? GetAvaloniaBitmap(System.Drawing.Bitmap? glyph)
+        public static IImage? GetAvaloniaBitmap(System.Drawing.Bitmap? glyph)
         {
             if (glyph is null)
                 return null;
             // Hashtable compares the keys with Equals, so only the same glyph object hits the
             // cache, not an equal-looking copy.
-            if (gGlyphToBitmap[glyph] is IBitmap image)
+            if (gGlyphToBitmap[glyph] is IImage image)
                 return image;
 
             using var memory = new MemoryStream();

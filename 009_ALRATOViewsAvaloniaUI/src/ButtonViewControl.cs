@@ -12,6 +12,14 @@ namespace ALRATO.Views.AvaloniaUI
     private readonly Button mButton;
 
     //-------------------------------------------------------------------------
+    internal ButtonViewControl(Button button)
+      : base(button)
+    {
+      mButton = button;
+      mButton.Click += ButtonClick;
+    }
+
+    //-------------------------------------------------------------------------
     private void ButtonClick(object sender, RoutedEventArgs e)
     {
       // A BeforeClick handler can cancel the click by setting handled. The routed event is then

@@ -1,4 +1,5 @@
 using Avalonia;
+using Avalonia.Controls;
 using Avalonia.Input.Platform;
 
 namespace ALRATO.Views.AvaloniaUI
@@ -8,7 +9,7 @@ namespace ALRATO.Views.AvaloniaUI
         public static void SetText(string value)
         {
             // Blocks the calling thread until the platform clipboard has stored the text.
-            IClipboard clipboard = (IClipboard)AvaloniaLocator.Current.GetService(typeof(IClipboard));
+            IClipboard clipboard = TopLevel.GetTopLevel(FormBase.gMainWindow).Clipboard;
             clipboard.SetTextAsync(value).Wait();
         }
     }

@@ -38,6 +38,7 @@ namespace ALRATO.Views.AvaloniaUI
     //-------------------------------------------------------------------------
     public void SelectAll()
     {
+      OnSelectAll?.Invoke(this);
     }
 
     //-------------------------------------------------------------------------
@@ -68,6 +69,8 @@ namespace ALRATO.Views.AvaloniaUI
     //-------------------------------------------------------------------------
     public event EditControlChangedDelegate<string> ValueChanged;
 
+    public event TextViewControlSelectAllControl OnSelectAll;
+
     #region IComboViewControl Members
 
     //-------------------------------------------------------------------------
@@ -78,7 +81,7 @@ namespace ALRATO.Views.AvaloniaUI
       mLockChanges = true;
       mItems.Clear();
       mItems.AddRange(items);
-      mComboBox.Items = items;
+      mComboBox.ItemsSource = items;
       mLockChanges = false;
     }
 

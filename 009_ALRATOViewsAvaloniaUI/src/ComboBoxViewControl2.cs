@@ -26,6 +26,7 @@ namespace ALRATO.Views.AvaloniaUI
     //-------------------------------------------------------------------------
     public void SelectAll()
     {
+      OnSelectAll?.Invoke(this);
     }
 
     //-------------------------------------------------------------------------
@@ -49,6 +50,8 @@ namespace ALRATO.Views.AvaloniaUI
 
     //-------------------------------------------------------------------------
     public event EditControlChangedDelegate<string> ValueChanged;
+
+    public event TextViewControlSelectAllControl OnSelectAll;
 
     #region IComboViewControl Members
 

@@ -103,7 +103,7 @@ namespace ALRATO.Views.AvaloniaUI
         /// Gets the image.
         /// </summary>
         /// <value>The image.</value>
-        public IBitmap Image { get; set; }
+        public IImage Image { get; set; }
 
         /// <summary>
         /// Gets the text to display in the list.

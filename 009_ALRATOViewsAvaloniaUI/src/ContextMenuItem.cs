@@ -1,4 +1,4 @@
-using Avalonia.Media.Imaging;
+using Avalonia.Media;
 using Avalonia.Input;
 using System.Windows.Input;
 
@@ -11,7 +11,7 @@ namespace ALRATO.Views.AvaloniaUI
     {
         public string Caption { get; set; } = string.Empty;
         public ICommand? Command { get; set; }
-        public IBitmap? Image { get; set; }
+        public IImage? Image { get; set; }
         public KeyGesture? Gesture { get; set; }
         public bool SeparatorAfter { get; set; }
     }

@@ -29,7 +29,7 @@ namespace ALRATO.Views.AvaloniaUI
         public static void HidePreviousSeparatorIfHidden(this Control control)
         {
             var f = control.GetObservable(Avalonia.Visual.IsVisibleProperty);
-            f.Subscribe((isVisible) =>
+            f.Subscribe(new Avalonia.Reactive.AnonymousObserver<bool>((isVisible) =>
             {
                 // Scans the parent's logical children to find this control's position each time
                 // visibility changes.
@@ -44,7 +44,7 @@ namespace ALRATO.Views.AvaloniaUI
                         separator.IsVisible = control.IsVisible;
                         return;
                     }
-             });
+             }));
         }
 
         private static void contextMenu_MenuOpened(object? sender, RoutedEventArgs e)

@@ -16,7 +16,7 @@ namespace ALRATO.Views.AvaloniaUI
             // runs once at once.
             var f = control.GetObservable(property);
 
-            var handle = f.Subscribe(action);
+            var handle = f.Subscribe(new Avalonia.Reactive.AnonymousObserver<TValue>(action));
             if (!mSubscriptions.TryGetValue(control, out var subscriptions))
             {
                 subscriptions = new();

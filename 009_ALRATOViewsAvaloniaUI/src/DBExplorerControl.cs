@@ -26,7 +26,7 @@ namespace ALRATO.Views.AvaloniaUI
          mTree = this.FindControlEx<TreeView>("tree");
          mTreeMenu = this.FindControlEx<ContextMenu>("treeContextMenu");
          mRootNode = new DBExplorerTreeNode();
-         mTree.Items = mRootNode.Nodes;
+         mTree.ItemsSource = mRootNode.Nodes;
          mOperations = new Hashtable();
          mFoundNodes = new List<DBExplorerTreeNode>();
          mFindBox = this.FindControlEx<TextBox>("edFind");
@@ -167,7 +167,7 @@ namespace ALRATO.Views.AvaloniaUI
 
          try
          {
-            mTreeMenu.Items = GetMenuItems(commands);
+            mTreeMenu.ItemsSource = GetMenuItems(commands);
          }
          finally
          {
@@ -264,6 +264,23 @@ namespace ALRATO.Views.AvaloniaUI
       internal void ApplyVisualTheme()
       {
          mRootNode.UpdateAllNodesColorTheme();
+      }
+
+      private List<object> GetMenuItems(MenuCommandList commands)
+      {
+         var items = new List<object>();
+         foreach (MenuCommand command in commands)
+         {
+            if (command.BeginGroup && items.Count != 0)
+               items.Add(new Separator() { Classes = { "menu" } });
+            var menuItem = new MenuItem() { Header = command.Caption, Tag = command, Icon = command.Glyph.ToAvaloniaImage() };
+            if (command.IsGroup)
+               menuItem.ItemsSource = GetMenuItems(command.Children);
+            else
+               menuItem.Click += MenuItemClick;
+            items.Add(menuItem);
+         }
+         return items;
       }
 
       private void MenuItemClick(object sender, RoutedEventArgs e)

@@ -80,6 +80,21 @@ namespace ALRATO.Views.AvaloniaUI
          Grid.SetRow(title, 0);
       }
 
+      private Control CreateTitlePanel(string caption, bool showCloseButton)
+      {
+         var titlePanel = new DockPanel();
+         if (showCloseButton)
+         {
+            var closeButton = new Button() { Content = "\u2715", Padding = new Thickness(6, 0) };
+            closeButton.Click += CloseButton_Click;
+            DockPanel.SetDock(closeButton, Avalonia.Controls.Dock.Right);
+            titlePanel.Children.Add(closeButton);
+         }
+         mTitleBlock = new TextBlock() { Text = caption, FontWeight = Avalonia.Media.FontWeight.Bold, Margin = new Thickness(8, 4) };
+         titlePanel.Children.Add(mTitleBlock);
+         return titlePanel;
+      }
+
       protected virtual void CloseButtonClicked()
       {
       }

@@ -46,9 +46,9 @@ namespace ALRATO.Views.AvaloniaUI
          mUnselectOne = this.FindControlEx<Button>("unselectOne");
          mUnselectAll = this.FindControlEx<Button>("unselectAll");
          mLeftList = this.FindControlEx<ListBox>("leftList");
-         mLeftList.Items = mLeftItems;
+         mLeftList.ItemsSource = mLeftItems;
          mRightList = this.FindControlEx<ListBox>("rightList");
-         mRightList.Items = mRightItems;
+         mRightList.ItemsSource = mRightItems;
          EnableButtons();
       }
 

@@ -58,7 +58,7 @@ namespace ALRATO.Views.AvaloniaUI
                 // Only the first rectangle is used, so on a wrapped line only its first row is
                 // painted. Lines with no rectangle are skipped.
                 Rect rect = BackgroundGeometryBuilder.GetRectsForSegment(textView, line).FirstOrDefault();
-                if (!rect.IsEmpty)
+                if (rect != default)
                 {
                     // The width spans the whole view rather than just the text.
                     drawingContext.DrawRectangle(mBrush, null, new Rect(rect.X, rect.Y, textView.Bounds.Width, rect.Height));

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Threading;
-using ALRATO.MVP.Presenters;
 
 namespace ALRATO.Views.AvaloniaUI
 {
@@ -65,7 +64,9 @@ namespace ALRATO.Views.AvaloniaUI
             if (gMainWindow == null)
             {
                 gMainWindow = this;
-                AppBuilder.Run(this);
+                var closed = new System.Threading.CancellationTokenSource();
+                Closed += (_, _) => closed.Cancel();
+                Avalonia.Threading.Dispatcher.UIThread.MainLoop(closed.Token);
                 gMainWindow = null;
             }
         }

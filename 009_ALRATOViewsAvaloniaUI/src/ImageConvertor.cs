@@ -18,7 +18,7 @@ namespace ALRATO.Views.AvaloniaUI
         /// </summary>
         private static Hashtable gImageToBitmap = new Hashtable();
 
-        public static IBitmap? ToAvaloniaBitmap(this System.Drawing.Image? image)
+        public static IImage? ToAvaloniaBitmap(this System.Drawing.Image? image)
         {
             return GetAvaloniaBitmap(image);
         }
@@ -28,13 +28,13 @@ namespace ALRATO.Views.AvaloniaUI
             return GetAvaloniaImage(image);
         }
 
-        public static IBitmap? GetAvaloniaBitmap(System.Drawing.Image? image)
+        public static IImage? GetAvaloniaBitmap(System.Drawing.Image? image)
         {
             if (image is null)
                 return null;
             // Hashtable compares the keys with Equals, so only the same image object hits the
             // cache.
-            if (gImageToBitmap[image] is IBitmap bitmap)
+            if (gImageToBitmap[image] is IImage bitmap)
                 return bitmap;
 
             using var memory = new MemoryStream();

@@ -118,10 +118,10 @@ namespace ALRATO.Views.AvaloniaUI
         #endregion 
 
         #region Overrides
-        public override AvaloniaEdit.Text.TextRun CreateTextRun(int startVisualColumn, ITextRunConstructionContext context)
+        public override Avalonia.Media.TextFormatting.TextRun CreateTextRun(int startVisualColumn, ITextRunConstructionContext context)
         {
-            TextRunProperties.ForegroundBrush = Brushes.Blue;
-            TextRunProperties.BackgroundBrush = context.TextView.LinkTextBackgroundBrush;
+            TextRunProperties.SetForegroundBrush(Brushes.Blue);
+            TextRunProperties.SetBackgroundBrush(context.TextView.LinkTextBackgroundBrush);
             return base.CreateTextRun(startVisualColumn, context);
         }
         #endregion 
@@ -155,7 +155,7 @@ namespace ALRATO.Views.AvaloniaUI
         {
             // Skips presses that were already handled and links with no subscriber, so the press
             // can still place the caret normally.
-            if (e.MouseButton == MouseButton.Left && !e.Handled && IsLinkClickable(e.KeyModifiers) && OnHyperlinkClicked != null)
+            if (e.GetCurrentPoint(null).Properties.IsLeftButtonPressed && !e.Handled && IsLinkClickable(e.KeyModifiers) && OnHyperlinkClicked != null)
             {
                 OnHyperlinkClicked(mLinkText);
                 e.Handled = true;

@@ -228,7 +228,7 @@ namespace ALRATO.Views.AvaloniaUI
                 int start = line.Offset > range.Start ? line.Offset : range.Start;
                 int end = range.End > line.EndOffset ? line.EndOffset : range.End;
 
-                ChangeLinePart(start, end, element => element.TextRunProperties.ForegroundBrush = mBrush);
+                ChangeLinePart(start, end, element => element.TextRunProperties.SetForegroundBrush(mBrush));
             }
         }
         #endregion

@@ -15,7 +15,6 @@ using ALRATO.MVP.Views.MainForm;
 using ALRATO.MVP.Views.ViewControl;
 using ALRATO.MVP.Views.WindowManager;
 using ALRATO.MVPCommon.Workarea;
-using ALRATO.MVPCommon.Workarea.DBExplorer;
 
 namespace ALRATO.Views.AvaloniaUI
 {
@@ -111,14 +110,15 @@ namespace ALRATO.Views.AvaloniaUI
             mMainTabControl = this.FindControl<TabControl>("mainTabControl");
             
             mTabPages = new ObservableCollection<TabItem>();
-            mMainTabControl.Items = mTabPages;
+            mMainTabControl.ItemsSource = mTabPages;
             
             mMainMenuCommandButtons = new Dictionary<MenuCommand, MenuItem>();
             mToolbarCommandButtons = new Dictionary<MenuCommand, Button>();
             mWindowMenuWindowsList = new ObservableCollection<object>();
             foreach (object item in mWindowMenuItem.Items)
                 mWindowMenuWindowsList.Add(item);
-            mWindowMenuItem.Items = mWindowMenuWindowsList;
+            mWindowMenuItem.Items.Clear();
+            mWindowMenuItem.ItemsSource = mWindowMenuWindowsList;
             mWindowRecords = new List<MainFormWindowRecord>();
         }
 
@@ -176,21 +176,49 @@ namespace ALRATO.Views.AvaloniaUI
                     foreach (MenuCommand childCommand in rootCommand.Children)
                     {
                         if (childCommand.BeginGroup)
-                            itemItems.Add(new Separator() {Classes = new Classes("menu")});
+                            itemItems.Add(new Separator() {Classes = {"menu"}});
                         itemItems.Add(CreateMainMenuItem(childCommand));
                         if (childCommand.VisibleInMainToolbar)
                             CreateToolbarItem(childCommand, firstChildCommand);
                         firstChildCommand = false;
                     }
-                    item.Items = itemItems;
+                    item.ItemsSource = itemItems;
                 }
                 items.Insert(items.Count - 1, mWindowMenuItem);
-                mMainMenu.Items = items;
+                mMainMenu.ItemsSource = items;
             }
             finally
             {
                 mMainMenu.EndInit();
             }
+        }
+
+        private MenuItem CreateMainMenuItem(MenuCommand command)
+        {
+            var menuItem = new MenuItem()
+            {
+                Header = command.Caption,
+                Icon = command.Glyph.ToAvaloniaImage(),
+                Tag = command
+            };
+            menuItem.Click += MainMenuItemClick;
+            mMainMenuCommandButtons[command] = menuItem;
+            return menuItem;
+        }
+
+        private void CreateToolbarItem(MenuCommand command, bool beginGroup)
+        {
+            if (beginGroup && mToolbarPanel.Children.Count != 0)
+                mToolbarPanel.Children.Add(new Separator() { Classes = { "toolbar" } });
+            var button = new Button()
+            {
+                Content = (object)command.Glyph.ToAvaloniaImage() ?? command.Caption,
+                Tag = command
+            };
+            ToolTip.SetTip(button, command.Caption);
+            button.Click += ToolbarItemClick;
+            mToolbarPanel.Children.Add(button);
+            mToolbarCommandButtons[command] = button;
         }
 
         private void ToolbarItemClick(object sender, RoutedEventArgs e)
@@ -390,6 +418,27 @@ namespace ALRATO.Views.AvaloniaUI
         {
             MainFormWindowRecord windowRecord = mWindowRecords.Find(item => item.Window == window);
             return windowRecord;
+        }
+
+        public void AddWindow(IWindowView window)
+        {
+            if (GetWindowRecord(window) != null)
+                return;
+            var windowRecord = new MainFormWindowRecord(window);
+            mLockActiveWindowChanging++;
+            try
+            {
+                windowRecord.MenuButton.Click += WindowButtonClick;
+                windowRecord.PageCloseButton.Click += PageCloseButtonClick;
+                mWindowMenuWindowsList.Add(windowRecord.MenuButton);
+                mTabPages.Add(windowRecord.Page);
+            }
+            finally
+            {
+                mLockActiveWindowChanging--;
+            }
+
+            mWindowRecords.Add(windowRecord);
         }
 
         public void RemoveWindow(IWindowView window)

@@ -39,7 +39,7 @@ namespace ALRATO.Views.AvaloniaUI
         internal void SetActiveWindow(bool isActive)
         {
             mMenuButtonTextBlock.FontWeight = isActive ? FontWeight.Bold : FontWeight.Normal;
-            // An inactive tab keeps its close button while the pointer is over it. PointerLeave
+            // An inactive tab keeps its close button while the pointer is over it. PointerExited
             // hides it later.
             PageCloseButton.IsVisible = isActive || Page.IsPointerOver;
         }
@@ -52,10 +52,10 @@ namespace ALRATO.Views.AvaloniaUI
         private void CreateWindowPage()
         {
             Page = new TabItem();
-            Page.PointerEnter += delegate { PageCloseButton.IsVisible = true;  };
+            Page.PointerEntered += delegate { PageCloseButton.IsVisible = true;  };
             // If the page is not inside a TabControl, the comparison is false and the button
             // hides.
-            Page.PointerLeave += delegate { PageCloseButton.IsVisible = ((Page?.Parent as TabControl)?.SelectedItem == Page); };
+            Page.PointerExited += delegate { PageCloseButton.IsVisible = ((Page?.Parent as TabControl)?.SelectedItem == Page); };
 
             // The columns hold the glyph, the caption and the close button. MaxWidth stops long
             // captions from widening the tab, so they are cut with an ellipsis.
@@ -96,7 +96,7 @@ namespace ALRATO.Views.AvaloniaUI
 
             Image imgClose = new Image
             {
-                Source = "close-page.png".LoadAvaloniaBitmap(),
+                Source = ResourceLoader.LoadAvaloniaBitmap("close-page.png"),
                 Stretch = Stretch.None,
                 HorizontalAlignment = HorizontalAlignment.Center,
                 VerticalAlignment = VerticalAlignment.Center

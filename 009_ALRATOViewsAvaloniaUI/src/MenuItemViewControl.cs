@@ -12,6 +12,13 @@ namespace ALRATO.Views.AvaloniaUI
     {
         private readonly MenuItem mMenuItem;
 
+        internal MenuItemViewControl(MenuItem menuItem)
+            : base(menuItem)
+        {
+            mMenuItem = menuItem;
+            mMenuItem.Click += MenuItemClick;
+        }
+
         /// <summary>
         /// A BeforeClick handler can veto the click by setting the ref flag. A veto marks the
         /// routed event handled, and OnClick is skipped.

@@ -33,10 +33,9 @@ namespace ALRATO.Views.AvaloniaUI
 
         public decimal Value
         {
-            // The control stores a double. A double outside the decimal range makes this getter
-            // throw OverflowException.
-            get { return Convert.ToDecimal(mNumberBox.Value); }
-            set { mNumberBox.Value = Convert.ToDouble(value); }
+            // The control stores a decimal?; an empty box reads as 0.
+            get { return mNumberBox.Value ?? 0; }
+            set { mNumberBox.Value = value; }
         }
 
         public event EditControlChangedDelegate<decimal>? ValueChanged;

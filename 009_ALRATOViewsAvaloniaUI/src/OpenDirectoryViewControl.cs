@@ -26,6 +26,7 @@ namespace ALRATO.Views.AvaloniaUI
         public void SelectAll()
         {
             mOpenDirControl.SelectAll();
+            OnSelectAll?.Invoke(this);
         }
 
         public bool ReadOnly
@@ -44,5 +45,7 @@ namespace ALRATO.Views.AvaloniaUI
         }
 
         public event EditControlChangedDelegate<string>? ValueChanged;
+
+        public event TextViewControlSelectAllControl OnSelectAll;
     }
 }

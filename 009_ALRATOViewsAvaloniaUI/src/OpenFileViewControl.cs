@@ -27,6 +27,7 @@ namespace ALRATO.Views.AvaloniaUI
         public void SelectAll()
         {
             mOpenFileControl.SelectAll();
+            OnSelectAll?.Invoke(this);
         }
 
         public bool ReadOnly
@@ -45,5 +46,7 @@ namespace ALRATO.Views.AvaloniaUI
         }
 
         public event EditControlChangedDelegate<string>? ValueChanged;
+
+        public event TextViewControlSelectAllControl OnSelectAll;
     }
 }

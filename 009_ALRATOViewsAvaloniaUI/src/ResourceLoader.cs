@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using Avalonia;
-using Avalonia.Media.Imaging;
+using Avalonia.Media;
 using Avalonia.Platform;
 
 namespace ALRATO.Views.AvaloniaUI
@@ -15,7 +15,7 @@ namespace ALRATO.Views.AvaloniaUI
                 return new System.Drawing.Bitmap(stream);
         }
         
-        public static IBitmap LoadAvaloniaBitmap(string uri)
+        public static IImage LoadAvaloniaBitmap(string uri)
         {
             using (Stream stream = OpenStream(uri))
                 return new Avalonia.Media.Imaging.Bitmap(stream);
@@ -26,18 +26,16 @@ namespace ALRATO.Views.AvaloniaUI
         /// </summary>
         public static bool Exists(string uri)
         {
-            var assetLoader = AvaloniaLocator.Current.GetService<IAssetLoader>();
-            return assetLoader.Exists(new Uri(uri));
+            return AssetLoader.Exists(new Uri(uri));
         }
 
         private static Stream OpenStream(string uri)
         {
-            var assetLoader = AvaloniaLocator.Current.GetService<IAssetLoader>();
             // Bare names are resolved against the Images folder of the ALRATO.Views.AvaloniaUI
             // assembly, while full avares URIs pass through unchanged.
             if (!uri.StartsWith("avares://"))
                 uri = "avares://ALRATO.Views.AvaloniaUI/Images/" + uri;
-            return assetLoader.Open(new Uri(uri));
+            return AssetLoader.Open(new Uri(uri));
         }
     }
 }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Markup.Xaml;
-using ALRATO.MVP.ViewInterfaces.Controls;
-using ALRATO.Views.AvaloniaUI.Util;
 
 namespace ALRATO.Views.AvaloniaUI;
 /// <summary>

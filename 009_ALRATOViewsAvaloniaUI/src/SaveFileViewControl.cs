@@ -25,6 +25,7 @@ namespace ALRATO.Views.AvaloniaUI
         public void SelectAll()
         {
             mSaveFileControl.SelectAll();
+            OnSelectAll?.Invoke(this);
         }
 
         public bool ReadOnly
@@ -43,6 +44,8 @@ namespace ALRATO.Views.AvaloniaUI
         }
 
         public event EditControlChangedDelegate<string>? ValueChanged;
+
+        public event TextViewControlSelectAllControl OnSelectAll;
     }
 
 }

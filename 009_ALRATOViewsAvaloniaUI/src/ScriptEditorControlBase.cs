@@ -246,7 +246,7 @@ namespace ALRATO.Views.AvaloniaUI
 		/// The new item goes at the top of the context menu, with an optional separator just below
 		/// it. Items added later appear above earlier ones.
 		/// </summary>
-		public void AddCustomMenuItem(string caption, ICommand command, KeyGesture keyGesture, IBitmap image = null, bool addSeparator = false)
+		public void AddCustomMenuItem(string caption, ICommand command, KeyGesture keyGesture, IImage image = null, bool addSeparator = false)
 		{
 			var menuItem = new MenuItem() { Command = command };
 			menuItem.Header = caption;
@@ -265,10 +265,11 @@ namespace ALRATO.Views.AvaloniaUI
 			// The items are copied into a new list and assigned back, because the menu's item
 			// collection is replaced as a whole rather than changed in place.
 			var items = mEditorContextMenu.Items.Cast<object>().Select(item => item).ToList();
+			mEditorContextMenu.Items.Clear();
 			if (addSeparator)
-				items.Insert(0, new Separator() { Classes = new Classes("menu") });
+				items.Insert(0, new Separator() { Classes = { "menu" } });
 			items.Insert(0, menuItem);
-			mEditorContextMenu.Items = items;
+			mEditorContextMenu.ItemsSource = items;
 		}
 
 		#region ContextMenuEvents

@@ -22,7 +22,6 @@ using Avalonia.Controls.Templates;
 using Avalonia.Diagnostics;
 using System.Collections.ObjectModel;
 using ALRATO.Utils;
-using ALRATO.MVP.Core;
 
 namespace ALRATO.Views.AvaloniaUI
 {

@@ -28,6 +28,7 @@ namespace ALRATO.Views.AvaloniaUI
         public void SelectAll()
         {
             mScriptEditor.SelectAll();
+            OnSelectAll?.Invoke(this);
         }
 
         public bool ReadOnly
@@ -46,5 +47,7 @@ namespace ALRATO.Views.AvaloniaUI
         }
 
         public event EditControlChangedDelegate<string>? ValueChanged;
+
+        public event TextViewControlSelectAllControl OnSelectAll;
     }
 }

@@ -1,6 +1,5 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using ALRATO.MVP.Presenters;
 using ALRATO.MVP.Views;
 
 namespace ALRATO.Views.AvaloniaUI

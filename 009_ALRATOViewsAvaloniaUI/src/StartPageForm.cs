@@ -10,6 +10,7 @@ using ALRATO.MVP.Views.WindowManager;
 using ALRATO.Utils;
 using Markdown.Avalonia;
 using System.IO;
+using System.Collections.Generic;
 
 namespace ALRATO.Views.AvaloniaUI
 {
@@ -57,6 +58,26 @@ namespace ALRATO.Views.AvaloniaUI
             // The text is given to the viewer as Markdown, not as HTML, so HTML markup is not
             // interpreted as HTML.
             mNewsViewer.Markdown = html;
+        }
+
+        public void SetRecentWindow(IEnumerable<StartPageViewRecentWindow> recentWindows)
+        {
+            mRecentPanel.Children.Clear();
+            foreach (var recentWindow in recentWindows)
+            {
+                var openButton = new Button { Content = recentWindow.Title, Tag = recentWindow, Classes = { "hyperlink" } };
+                ToolTip.SetTip(openButton, recentWindow.Description);
+                openButton.Click += RecentWindowClick;
+                var pinButton = new Button { Content = recentWindow.IsPinned ? "Unpin" : "Pin", Tag = recentWindow, Classes = { "hyperlink" } };
+                pinButton.Click += PinButtonClick;
+                var row = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Avalonia.Thickness(6, 0, 6, 0) };
+                var image = (recentWindow.Bitmap ?? GetRecentWindowImage(recentWindow.WindowType)).ToAvaloniaImage();
+                if (image != null)
+                    row.Children.Add(image);
+                row.Children.Add(openButton);
+                row.Children.Add(pinButton);
+                mRecentPanel.Children.Add(row);
+            }
         }
 
         public void SetUrl(string url)

@@ -27,6 +27,7 @@ namespace ALRATO.Views.AvaloniaUI
         public void SelectAll()
         {
             mTextBox.SelectAll();
+            OnSelectAll?.Invoke(this);
         }
 
         public bool ReadOnly
@@ -42,5 +43,7 @@ namespace ALRATO.Views.AvaloniaUI
         }
 
         public event EditControlChangedDelegate<string>? ValueChanged;
+
+        public event TextViewControlSelectAllControl OnSelectAll;
     }
 }
