@@ -230,7 +230,7 @@ namespace ALRATO.Views.AvaloniaUI
          return mTree.SelectedItems.Count == 0 ? null : (DBExplorerTreeNode)mTree.SelectedItems[mTree.SelectedItems.Count - 1];
       }
 
-      private void Tree_DoubleTapped(object sender, RoutedEventArgs e)
+      private void Tree_DoubleTapped(object sender, Avalonia.Input.TappedEventArgs e)
       {
          DBExplorerTreeNode item = GetFocusedNode();
          if (item != null)

@@ -67,7 +67,7 @@ namespace ALRATO.Views.AvaloniaUI
          set => SetAndNotify(ref mIsExpanded, value, nameof(IsExpanded));
       }
 
-      internal IReadOnlyCollection<DBExplorerTreeNode> Nodes => mNodes;
+      public IReadOnlyCollection<DBExplorerTreeNode> Nodes => mNodes;
 
       internal IWorkareaItem WorkareaItem
       {

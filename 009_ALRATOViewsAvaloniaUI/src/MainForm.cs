@@ -120,6 +120,7 @@ namespace ALRATO.Views.AvaloniaUI
             mWindowMenuItem.Items.Clear();
             mWindowMenuItem.ItemsSource = mWindowMenuWindowsList;
             mWindowRecords = new List<MainFormWindowRecord>();
+            mMainTabControl.SelectionChanged += TabControl_SelectionChanged;
         }
 
         private void InitializeComponent()
@@ -132,7 +133,7 @@ namespace ALRATO.Views.AvaloniaUI
             OnViewShown?.Invoke();
         }
 
-        private void FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void FormClosing(object sender, WindowClosingEventArgs e)
         {
             if (mAllowClose)
                 return;
@@ -185,6 +186,8 @@ namespace ALRATO.Views.AvaloniaUI
                     item.ItemsSource = itemItems;
                 }
                 items.Insert(items.Count - 1, mWindowMenuItem);
+                mMainMenu.ItemsSource = null;
+                mMainMenu.Items.Clear();
                 mMainMenu.ItemsSource = items;
             }
             finally

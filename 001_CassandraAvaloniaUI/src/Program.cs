@@ -1,0 +1,85 @@
+using System;
+using Avalonia;
+using ALRATO.DI;
+using ALRATO.MVP.Views;
+using ALRATO.MVP.Views.WindowManager;
+using ALRATO.MVPCommon.Workarea;
+using ALRATO.Views.AvaloniaUI;
+
+namespace Cassandra.AvaloniaUI
+{
+    /// <summary>
+    /// The start: builds the application, the container and the main window, hands the main window
+    /// its menu and opens the start page.
+    /// </summary>
+    public static class Program
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            BuildAvaloniaApp().SetupWithoutStarting();
+            FormBase.AppBuilder = Application.Current;
+            Start(CreateContainer()).ShowView();
+        }
+
+        public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>().UsePlatformDetect();
+
+        public static IDIContainer CreateContainer()
+        {
+            var container = new DIContainer();
+            container.RegisterInstance<IDIContainer>(container);
+            container.RegisterType<IViewControlFactory, ViewControlFactory>();
+            container.RegisterType<IStartPageView, StartPageForm>();
+            container.RegisterType<IAboutView, AboutForm>();
+            return container;
+        }
+
+        public static MenuCommandList CreateMainMenu()
+        {
+            return new MenuCommandList(
+                new MenuCommandGroup("Help",
+                    new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
+                    new ScreenMenuCommand("About", c => c.Resolve<IAboutView>())));
+        }
+
+        /// <summary>
+        /// Builds the main window with its menu and the start page; the caller shows it.
+        /// </summary>
+        public static MainForm Start(IDIContainer container)
+        {
+            var mainForm = container.Resolve<MainForm>();
+            var windowManager = new MainWindowManager(mainForm);
+            MenuCommandList mainMenu = CreateMainMenu();
+            mainForm.SetMainMenuCommands(mainMenu);
+            mainForm.SetActiveItem(null);
+            mainForm.OnViewClose += mainForm.CloseView;
+            mainForm.OnMenuCommand += command => OpenScreen((ScreenMenuCommand)command, container, windowManager);
+            OpenScreen((ScreenMenuCommand)mainMenu.FindByName("Start Page", true), container, windowManager);
+            return mainForm;
+        }
+
+        private static void OpenScreen(ScreenMenuCommand command, IDIContainer container, MainWindowManager windowManager)
+        {
+            object view = command.ResolveView(container);
+            if (view is IWindowView window)
+            {
+                if (window.Caption == string.Empty)
+                    window.Caption = command.Caption;
+                windowManager.OpenWindow(window);
+                return;
+            }
+            var dialog = (IDialogView)view;
+            (dialog as DialogControlBase)?.SetTitle(command.Caption);
+            if (dialog.Ok != null)
+                dialog.Ok.OnClick += _ => dialog.CloseView();
+            if (dialog.Cancel != null)
+                dialog.Cancel.OnClick += _ => dialog.CloseView();
+            dialog.OnClosePressed += (out bool allowClose) =>
+            {
+                allowClose = true;
+                dialog.CloseView();
+            };
+            _ = dialog.ShowDialogAsync();
+        }
+    }
+}
