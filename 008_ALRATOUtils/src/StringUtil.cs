@@ -75,9 +75,9 @@ public class StringUtil
 		string result = str;
 		if (result.Length > MinLength - 1 && result[0] == quoteChar && result[result.Length - 1] == quoteChar)
 		{
-			result = result.Replace(new string(quoteChar, MinLength), new string(quoteChar, 1));		
 			result = result.Remove(0, 1);
 			if (result.Length != 0) result = result.Remove(result.Length - 1, 1);
+			result = result.Replace(new string(quoteChar, MinLength), new string(quoteChar, 1));		
 		}
 		return result;
 	}

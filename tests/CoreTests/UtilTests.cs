@@ -14,9 +14,9 @@ public class UtilTests
 	[Fact]
 	public void CsvReaderReadsQuotedAndMultiLineFields()
 	{
-		var data = new MemoryStream(Encoding.UTF8.GetBytes("a,\"b,c\",\"d\"\"e\"\n,\"multi\nline\",\n\nx;y"));
+		var data = new MemoryStream(Encoding.UTF8.GetBytes("a,\"b,c\",\"d\"\"e\",\"\"\"\"\n,\"multi\nline\",\n\nx;y"));
 		var reader = new CsvReader(data, Encoding.UTF8);
-		Assert.Equal(new[] { "a", "b,c", "d\"e" }, reader.ReadRow());
+		Assert.Equal(new[] { "a", "b,c", "d\"e", "\"" }, reader.ReadRow());
 		Assert.Equal(new[] { "", "multi\nline", "" }, reader.ReadRow());
 		Assert.Equal(2, reader.CurrentRowIndex);
 		Assert.Empty(reader.ReadRow());
@@ -26,6 +26,7 @@ public class UtilTests
 	}
 
 	[Theory]
+	[InlineData("\"\"\"\"", "\"")]
 	[InlineData("\"a\"\"b\"", "a\"b")]
 	[InlineData("\"\"", "")]
 	[InlineData("\"", "\"")]
