@@ -65,6 +65,8 @@ public class DataTests
 		dataSet.LoadData(CreateRowSet(), CancellationToken.None);
 
 		Assert.Equal(new[] { typeof(int), typeof(string) }, dataSet.Columns.Take(2).Select(c => c.DataType));
+		Assert.Equal(CassandraBuiltInType.Point, dataSet.Columns[2].BuiltInType);
+		Assert.Equal("'POINT (1 2)'", ValueConverter.TableValueToCql(dataSet.GetRows()[0][2], dataSet.Columns[2].BuiltInType));
 		Assert.Equal(new[] { true, false }, dataSet.Columns.Take(2).Select(c => c.IsPrimaryKey));
 		Assert.Equal(new[] { false, true }, dataSet.Columns.Take(2).Select(c => c.IsClusteringKey));
 		Assert.Equal(3, dataSet.Columns[1].MaxLinesCount);

@@ -135,7 +135,7 @@ namespace ALRATO.CassanrdraUtils.Data
 		{
 			foreach (CqlColumn column in rowSet.Columns)
 			{
-				CassandraBuiltInType builtInType = CassandraBuiltInTypeHelper.FromColumnTypeCode(column.TypeCode);
+				CassandraBuiltInType builtInType = CassandraBuiltInTypeHelper.FromColumnTypeCode(column);
 				Type dataType = DataTableConstructor.CassandraBuiltInTypeToDataColumnType(builtInType);
 				CassandraDataSetColumn newColumn = new CassandraDataSetColumn(column.Name, builtInType, dataType, column.TypeCode, column.TypeInfo);
 				// Matching is by exact, case-sensitive column name.
