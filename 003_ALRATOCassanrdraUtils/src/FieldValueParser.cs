@@ -321,7 +321,6 @@ namespace ALRATO.CassanrdraUtils
 				return true;
 			}
 
-			// The regex has no '^' anchor, so leading text before the date is ignored.
 			Match match = gTimespanRegex.Match(str);
 			if (!match.Success)
 				return false;
@@ -608,12 +607,15 @@ namespace ALRATO.CassanrdraUtils
 
 				case CassandraBuiltInType.Counter:
 				case CassandraBuiltInType.Int:
-				case CassandraBuiltInType.Smallint:
-				case CassandraBuiltInType.Tinyint:
-					// Counter, Smallint and Tinyint are checked against the int range only, so
-					// "300" passes for Tinyint.
+					// Counter is checked against the int range only.
 					int intVal;
 					return TryParseInt(str, out intVal);
+
+				case CassandraBuiltInType.Smallint:
+					return short.TryParse(str, NumberStyles.Integer, CultureInfo.InvariantCulture, out _);
+
+				case CassandraBuiltInType.Tinyint:
+					return sbyte.TryParse(str, NumberStyles.Integer, CultureInfo.InvariantCulture, out _);
 
 				case CassandraBuiltInType.Varint:
 					BigInteger varintVal;
@@ -671,13 +673,13 @@ namespace ALRATO.CassanrdraUtils
 		#region Regex
 
 		private static Regex gTimespanRegex = new Regex(
-			@"(\d{4})-(\d\d)-(\d\d)([T ](\d\d):(\d\d)(:(\d\d)(\.(\d{3}))?)?(([+-])(\d{4}))?)?$",
+			@"^(\d{4})-(\d\d)-(\d\d)([T ](\d\d):(\d\d)(:(\d\d)(\.(\d{3}))?)?(([+-])(\d{4}))?)?$",
 			RegexOptions.CultureInvariant | RegexOptions.Compiled);
 		private static Regex gDateRegex = new Regex(
-			@"(\d{4})-(\d\d)-(\d\d)$",
+			@"^(\d{4})-(\d\d)-(\d\d)$",
 			RegexOptions.CultureInvariant | RegexOptions.Compiled);
 		private static Regex gTimeRegex = new Regex(
-			@"(\d\d):(\d\d):(\d\d)(\.(\d{1,9}))*$", // ms can contains more then 3 digits. We can ignore last
+			@"^(\d\d):(\d\d):(\d\d)(\.(\d{1,9}))*$", // ms can contains more then 3 digits. We can ignore last
 			RegexOptions.CultureInvariant | RegexOptions.Compiled);
 		private static Regex gPointRegex = new Regex(
 			@"^point\s*\(.*\)$",
