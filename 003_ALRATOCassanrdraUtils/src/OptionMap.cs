@@ -196,7 +196,7 @@ public class OptionMap : ICloneable
 			if (tokens[pos].GetType() == typeof(SingleQuotedStringToken))
 				key = tokens[pos].Text;
 			else if (tokens[pos].GetType() == typeof(DoubleQuotedStringToken))
-				key = "'" + ((DoubleQuotedStringToken)tokens[pos]).Value + "'";
+				key = CassandraUtil.QuoteString(((DoubleQuotedStringToken)tokens[pos]).Value);
 			else if (tokens[pos].GetType() == typeof(IdentToken))
 				key = tokens[pos].Text;
 			else
@@ -214,7 +214,7 @@ public class OptionMap : ICloneable
 			if (tokens[pos].GetType() == typeof(SingleQuotedStringToken))
 				value = tokens[pos].Text;
 			else if (tokens[pos].GetType() == typeof(DoubleQuotedStringToken))
-				value = "'" + ((DoubleQuotedStringToken)tokens[pos]).Value + "'";
+				value = CassandraUtil.QuoteString(((DoubleQuotedStringToken)tokens[pos]).Value);
 			else if (tokens[pos].GetType() == typeof(IdentToken) || tokens[pos].GetType() == typeof(NumberToken))
 				value = tokens[pos].Text;
 			else

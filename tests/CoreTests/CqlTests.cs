@@ -82,6 +82,7 @@ public class CqlTests
 		Assert.Equal("{'class':'SimpleStrategy', 'replication_factor':'3', 'dc-1':'x'}", map.ToJson(false));
 		Assert.Equal("{'class':'SimpleStrategy'," + Environment.NewLine + "   'replication_factor':'3'," + Environment.NewLine + "   'dc-1':'x'}", map.ToJson(true, 3));
 		Assert.Equal("{ }", OptionMap.Parse("  ").ToJson());
+		Assert.Equal("{'a':'it''s', 'b''c':'d'}", OptionMap.Parse("{a:\"it's\", \"b'c\":d}").ToJson(false));
 		Assert.Equal(new OptionMap("a", "1"), OptionMap.Parse("{a:1}"));
 		Assert.NotEqual(OptionMap.Parse("{b:2, a:1}"), OptionMap.Parse("{a:1, b:2}"));
 	}
