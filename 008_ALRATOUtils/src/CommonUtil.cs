@@ -17,12 +17,12 @@ public static class CommonUtil
     {
         string result = $"{version.Major}.{version.Minor}";
 
-        if (version.Build != 0 || version.Revision != 0)			
+        if (version.Build > 0 || version.Revision > 0)			
         {
 	        result += $".{version.Build}";
         }
 
-        if (version.Revision != 0)
+        if (version.Revision > 0)
         {
 	        result += $".{version.Revision}";
         }

@@ -93,6 +93,8 @@ public class UtilTests
 	}
 
 	[Theory]
+	[InlineData("3.4.5", "3.4.5")]
+	[InlineData("3.4", "3.4")]
 	[InlineData("3.4.0.7", "3.4.0.7")]
 	public void GetVersionStr(string version, string expected)
 	{
