@@ -195,6 +195,8 @@ public class StringUtil
 			return Encoding.UTF7;
 		if (buffer[0] == 0xef && buffer[1] == 0xbb && buffer[2] == 0xbf)
 			return Encoding.UTF8;
+		if (buffer[0] == 0xff && buffer[1] == 0xfe && buffer[2] == 0 && buffer[3] == 0)
+			return Encoding.UTF32;
 		if (buffer[0] == 0xff && buffer[1] == 0xfe)
 			return Encoding.Unicode;
 		if (buffer[0] == 0xfe && buffer[1] == 0xff)
