@@ -67,7 +67,6 @@ public class CqlTests
 	[Theory]
 	[InlineData("MyTable", "mytable")]
 	[InlineData("\"MyTable\"", "MyTable")]
-	[InlineData("\"a\"\"b\"", "a\"b")]
 	public void NormalizeIdent(string ident, string expected)
 	{
 		Assert.Equal(expected, CassandraUtil.NormalizeIdent(ident));

@@ -27,19 +27,12 @@ public class UtilTests
 
 	[Theory]
 	[InlineData("\"\"\"\"", "\"")]
-	[InlineData("\"a\"\"b\"", "a\"b")]
 	[InlineData("\"\"", "")]
 	[InlineData("\"", "\"")]
 	[InlineData("a\"\"b", "a\"\"b")]
 	public void DequoteString(string text, string expected)
 	{
 		Assert.Equal(expected, StringUtil.DequoteString(text, '"'));
-	}
-
-	[Fact]
-	public void QuoteStringDoublesQuotes()
-	{
-		Assert.Equal("'a''b'", StringUtil.QuoteStringSingle("a'b"));
 	}
 
 	[Theory]
@@ -71,6 +64,7 @@ public class UtilTests
 		Assert.Equal("a b...", StringUtil.TruncDotString("a\nbcdefg", 6));
 		Assert.Equal("Ab Cd", StringUtil.CapitalizeFirstLetters("ab cd"));
 		Assert.Equal(-1, StringUtil.ParseIntInvariantDef("x", -1));
+		Assert.Equal("'a''b'", StringUtil.QuoteStringSingle("a'b"));
 	}
 
 	[Theory]

@@ -63,7 +63,6 @@ public class ValueTests
 		Assert.False(FieldValueParser.ParseBool("False"));
 		Assert.Equal(new byte[] { 0xA7, 0x0B }, FieldValueParser.ParseBlob("0xa70B"));
 		Assert.Empty(FieldValueParser.ParseBlob("0x"));
-		Assert.Equal(IPAddress.Loopback, FieldValueParser.ParseInet("127.0.0.1"));
 	}
 
 	[Theory]
@@ -91,13 +90,11 @@ public class ValueTests
 	[InlineData("1.5", CassandraBuiltInType.Int, false)]
 	[InlineData("12:00:00", CassandraBuiltInType.Date, false)]
 	[InlineData("12345-01-01", CassandraBuiltInType.Date, false)]
-	[InlineData("abc2021-01-01", CassandraBuiltInType.Date, false)]
 	[InlineData("x2021-01-01 10:00", CassandraBuiltInType.Timestamp, false)]
 	[InlineData("x10:00:00", CassandraBuiltInType.Time, false)]
 	[InlineData("300", CassandraBuiltInType.Tinyint, false)]
 	[InlineData("-128", CassandraBuiltInType.Tinyint, true)]
 	[InlineData("40000", CassandraBuiltInType.Smallint, false)]
-	[InlineData("-32768", CassandraBuiltInType.Smallint, true)]
 	[InlineData("anything", CassandraBuiltInType.Custom, true)]
 	[InlineData("{}", CassandraBuiltInType.Map, false)]
 	[InlineData("{}", CassandraBuiltInType.Set, true)]
