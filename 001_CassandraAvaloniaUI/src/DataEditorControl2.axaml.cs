@@ -26,6 +26,8 @@ using Cassandra.AvaloniaUI.DataEditor;
 
 namespace Cassandra.AvaloniaUI
 {
+	internal enum ViewMode { Table, Card }
+
 	public partial class DataEditorControl2 : UserControl, IDataEditorView
     {
 		private readonly List<CardField> mCardViewFields;
@@ -379,7 +381,6 @@ namespace Cassandra.AvaloniaUI
 					case CassandraBuiltInType.Text:
 					case CassandraBuiltInType.Varchar:
 					case CassandraBuiltInType.Varint:
-					case CassandraBuiltInType.Frozen:
 					case CassandraBuiltInType.Map:
 					case CassandraBuiltInType.Set:
 					case CassandraBuiltInType.List:
@@ -388,9 +389,9 @@ namespace Cassandra.AvaloniaUI
 					case CassandraBuiltInType.Inet:
 					case CassandraBuiltInType.Timestamp:
 					case CassandraBuiltInType.Time:
-					case CassandraBuiltInType.TimeUuid:
+					case CassandraBuiltInType.Timeuuid:
 					case CassandraBuiltInType.Uuid:
-					case CassandraBuiltInType.Udt:
+					case CassandraBuiltInType.UserType:
 					case CassandraBuiltInType.Date:
 						return new TextBox { Width = 300, HorizontalAlignment = HorizontalAlignment.Left, IsReadOnly = !mAllowEdit};
 					case CassandraBuiltInType.Custom:
@@ -439,6 +440,17 @@ namespace Cassandra.AvaloniaUI
 			}
 		}
 
+		private Control CreateBlobButtons(Control dataField, out Button saveBlobButton, out Button loadBlobButton)
+		{
+			saveBlobButton = new Button { Content = "Save...", IsEnabled = mAllowEdit };
+			loadBlobButton = new Button { Content = "Load...", IsEnabled = mAllowEdit };
+			saveBlobButton.Click += SaveBlob_Click;
+			loadBlobButton.Click += LoadBlob_Click;
+			var buttons = new StackPanel { Orientation = Orientation.Horizontal, Children = { saveBlobButton, loadBlobButton } };
+			DockPanel.SetDock(buttons, Dock.Right);
+			return new DockPanel { Children = { buttons, dataField } };
+		}
+
 		private async void LoadBlob_Click(object sender, RoutedEventArgs e)
 		{
 			OpenFileDialog openFileDialog = new OpenFileDialog();
@@ -477,8 +489,8 @@ namespace Cassandra.AvaloniaUI
 			{
 				field.Close();
 				field.OnValueChanged -= CardField_ValueChanged;
-			    if (field.SaveBlobButton != null) field.SaveBlobButton.Click -= LoadBlob_Click;
-			    if (field.LoadBlobButton != null) field.LoadBlobButton.Click -= SaveBlob_Click;
+			    if (field.SaveBlobButton != null) field.SaveBlobButton.Click -= SaveBlob_Click;
+			    if (field.LoadBlobButton != null) field.LoadBlobButton.Click -= LoadBlob_Click;
 			}
 			mCardViewGrid.Children.Clear();
 			mCardViewFields.Clear();
@@ -490,7 +502,7 @@ namespace Cassandra.AvaloniaUI
 			if (mDataSet== null) return;
 			mVisualDataSet = new VisualDataSet(mDataSet);
 			mVisualDataSet.AddRows(mDataSet.GetRows());
-			mDataGrid.Items = mVisualDataSet.Rows;
+			mDataGrid.ItemsSource = mVisualDataSet.Rows;
 			for (int i = 0; i <  mDataSet.Columns.Count; i++)
 			{
 				// The path Values[i] binds grid column i to VisualRow.Values[i]. The binding is

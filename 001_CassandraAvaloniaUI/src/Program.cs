@@ -31,6 +31,7 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IViewControlFactory, ViewControlFactory>();
             container.RegisterType<IStartPageView, StartPageForm>();
             container.RegisterType<IAboutView, AboutForm>();
+            container.RegisterType<NoSQLManager.Cassandra.Views.IDataEditorView, DataEditorControl2>();
             return container;
         }
 

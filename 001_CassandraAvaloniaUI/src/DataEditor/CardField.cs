@@ -2,19 +2,42 @@ using System;
 
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using Cassandra.Views;
 using ALRATO.CassanrdraUtils;
 using ALRATO.CassanrdraUtils.Data;
 using ALRATO.Views.AvaloniaUI;
 
 namespace Cassandra.AvaloniaUI.DataEditor
 {
+    internal delegate void CardFieldValueChangedHandler(CardField sender);
+
     /// <summary>
     /// CardField
     /// </summary>
     internal class CardField
     {
         #region Публичный интерфейс
+
+        internal CardField(CassandraDataSetColumn column, TextBlock nameLabel, CheckBox nullEditor, Control editor,
+            Button saveBlobButton, Button loadBlobButton)
+        {
+            Column = column;
+            NameLabel = nameLabel;
+            NullEditor = nullEditor;
+            Editor = editor;
+            SaveBlobButton = saveBlobButton;
+            LoadBlobButton = loadBlobButton;
+
+            // SubscribeTextChanged reports the current text at once; that is no user edit.
+            mLockChanges += 1;
+            NullEditor.Click += NullEditor_Click;
+            if (AsTextBoxEditor != null)
+                AsTextBoxEditor.SubscribeTextChanged(TextBox_TextChanged);
+            else if (AsCheckBoxEditor != null)
+                AsCheckBoxEditor.Click += CheckBox_Click;
+            else if (AsNumericUpDownEditor != null)
+                AsNumericUpDownEditor.ValueChanged += NumericUpDown_ValueChanged;
+            mLockChanges -= 1;
+        }
 
         /// <summary>
         /// Detaches the handlers on the null toggle and on the single editor this field holds. Call
@@ -121,9 +144,9 @@ namespace Cassandra.AvaloniaUI.DataEditor
                 else if (value is bool v5)
                     AsCheckBoxEditor.IsChecked = v5;
                 else if (value is double v6)
-                    AsNumericUpDownEditor.Value = v6;
+                    AsNumericUpDownEditor.Value = (decimal) v6;
                 else if (value is float v7)
-                    AsNumericUpDownEditor.Value = v7;
+                    AsNumericUpDownEditor.Value = (decimal) v7;
                 else if (value is byte[] v9)
                     SetBlobValue(v9);
             }
@@ -191,9 +214,9 @@ namespace Cassandra.AvaloniaUI.DataEditor
                 return AsCheckBoxEditor.IsChecked.Value;
 
             if (Column.DataType == typeof(double))
-                return AsNumericUpDownEditor.Value;
+                return (double) AsNumericUpDownEditor.Value;
 
-            // The editor holds a double, so float values are narrowed here.
+            // The editor holds a decimal, so float values are narrowed here.
             if (Column.DataType == typeof(float))
                 return (float) AsNumericUpDownEditor.Value;
 

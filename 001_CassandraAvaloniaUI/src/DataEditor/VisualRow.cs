@@ -83,7 +83,7 @@ namespace Cassandra.AvaloniaUI.DataEditor
         /// Bindings are notified only when the whole array is replaced. Writing to a single element
         /// raises no change.
         /// </summary>
-        internal object[] Values
+        public object[] Values
         {
             get => mValues;
             set

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using ALRATO.CassanrdraUtils.Data;
+using ALRATO.DI;
+using ALRATO.MVP.Views;
+using ALRATO.Views.AvaloniaUI;
+using Cassandra;
+using NoSQLManager.Cassandra.Views;
+using Xunit;
+
+namespace UITests
+{
+    public class EditorsTests
+    {
+        private class Answers : IConfirmationDialogView, IErrorDialogView
+        {
+            public bool Yes = true;
+            public List<string> Errors = new List<string>();
+            public Task<bool> ShowYesNoDialogAsync(string message) => Task.FromResult(Yes);
+            public Task<ConfirmationDialogViewResult> ShowYesNoCancelDialogAsync(string message) => throw new NotSupportedException();
+            public ConfirmationDialogViewResult ShowYesNoCancelDialog(string message) => throw new NotSupportedException();
+            public bool ShowYesNoDialog(string message) => throw new NotSupportedException();
+            public void ShowError(string message, string stackTrace) => throw new NotSupportedException();
+            public Task ShowErrorAsync(string message, string stackTrace)
+            {
+                Errors.Add(message);
+                return Task.CompletedTask;
+            }
+        }
+
+        private static object[] Values(object row) => (object[])row.GetType().GetProperty("Values").GetValue(row);
+
+        private static void Click(Control c) =>
+            c.RaiseEvent(new RoutedEventArgs(c is MenuItem ? MenuItem.ClickEvent : Button.ClickEvent));
+
+        private static CassandraDataSet DataSet()
+        {
+            var columns = new[]
+            {
+                new CqlColumn { Name = "id", TypeCode = ColumnTypeCode.Int },
+                new CqlColumn { Name = "name", TypeCode = ColumnTypeCode.Text },
+                new CqlColumn { Name = "data", TypeCode = ColumnTypeCode.Blob },
+            };
+            var dataSet = new CassandraDataSet(new[] { "id" }, new string[0]);
+            dataSet.LoadData(new RowSet(columns, new[]
+            {
+                new Row(1, "a", new byte[] { 1, 2 }),
+                new Row(2, null, null),
+            }), CancellationToken.None);
+            return dataSet;
+        }
+
+        /// <summary>
+        /// The data editor as the start's container resolves it, holding the data set, in a shown window.
+        /// </summary>
+        private static (IDataEditorView View, UserControl Control, Answers Answers) DataEditor()
+        {
+            var (container, _) = TestApp.Start();
+            var answers = new Answers();
+            container.RegisterInstance<IConfirmationDialogView>(answers);
+            container.RegisterInstance<IErrorDialogView>(answers);
+            var view = container.Resolve<IDataEditorView>();
+            new Window { Content = view }.Show();
+            view.SetData(DataSet());
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            return (view, (UserControl)view, answers);
+        }
+
+        [AvaloniaFact]
+        public void DataEditor_ShowsRowsInGridAndCardWithKeyLocked()
+        {
+            var (view, control, _) = DataEditor();
+            var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
+            Assert.True(view.HasData);
+            Assert.Equal("Rows queried: 2", control.FindControl<TextBlock>("dataEditorFetchedRows").Text);
+            Assert.Equal(new object[] { "id", "name", "data" }, grid.Columns.Select(c => c.Header));
+            Assert.Equal(2, grid.ItemsSource.Cast<object>().Count());
+
+            control.FindControl<ToggleButton>("dataEditorCardView").IsChecked = true;
+            var tabs = control.FindControl<TabControl>("dataEditorTabControl");
+            Assert.Same(control.FindControl<TabItem>("dataEditorCardTab"), tabs.SelectedItem);
+            var card = control.FindControl<Grid>("dataEditorCardGrid");
+            var editors = card.Children.Where(c => Grid.GetColumn(c) == 2).ToList();
+            Assert.False(editors[0].IsEnabled);
+            Assert.Equal("a", ((TextBox)editors[1]).Text);
+            Assert.Equal("0x0102", ((DockPanel)editors[2]).Children.OfType<TextBox>().Single().Text);
+
+            Click(control.FindControl<Button>("dataEditorNext"));
+            Assert.Equal(1, grid.SelectedIndex);
+            Assert.True(card.Children.OfType<CheckBox>().ElementAt(1).IsChecked);
+            Assert.False(control.FindControl<Button>("dataEditorNext").IsEnabled);
+        }
+
+        [AvaloniaFact]
+        public void DataEditor_ApplyRaisesRowUpdatingWithEditedValuesAndCancelRestores()
+        {
+            var (view, control, _) = DataEditor();
+            object[] updated = null;
+            bool? isNew = null;
+            view.RowUpdating += (columns, values, newRow) => { updated = values; isNew = newRow; return true; };
+            Click(control.FindControl<Button>("editRowButton"));
+            var card = control.FindControl<Grid>("dataEditorCardGrid");
+            var name = card.Children.OfType<TextBox>().First();
+            name.Text = "changed";
+            Assert.Equal("Changed", control.FindControl<TextBlock>("rowState").Text);
+            Assert.False(control.FindControl<Button>("dataEditorNext").IsEnabled);
+
+            Click(control.FindControl<Button>("dataEditorApplyChanges"));
+            Assert.Equal(new object[] { 1, "changed", new byte[] { 1, 2 } }, updated);
+            Assert.False(isNew);
+            var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
+            Assert.Equal("changed", Values(grid.SelectedItem)[1]);
+
+            name.Text = "again";
+            Click(control.FindControl<Button>("dataEditorCancelChanges"));
+            Assert.Equal("changed", name.Text);
+            Assert.Equal(string.Empty, control.FindControl<TextBlock>("rowState").Text);
+        }
+
+        [AvaloniaFact]
+        public void DataEditor_DeletesOnlyAfterConfirmationAndReportsHandlerErrors()
+        {
+            var (view, control, answers) = DataEditor();
+            var deleted = new List<object[]>();
+            view.RowDeleting += (columns, values) =>
+            {
+                if (values[0] is 2) throw new InvalidOperationException("refused");
+                deleted.Add(values);
+            };
+            var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
+            answers.Yes = false;
+            Click(control.FindControl<Button>("dataEditorDeleteRow"));
+            Assert.Empty(deleted);
+
+            answers.Yes = true;
+            grid.SelectAll();
+            Click(control.FindControl<Button>("dataEditorDeleteRow"));
+            Assert.Equal(1, Assert.Single(deleted)[0]);
+            Assert.Equal(new[] { "refused" }, answers.Errors);
+            Assert.Equal(2, Values(Assert.Single(grid.ItemsSource.Cast<object>()))[0]);
+        }
+
+        [AvaloniaFact]
+        public void DataEditor_CopiesRowAsCqlValuesAndPastesItAsNewRow()
+        {
+            var (view, control, _) = DataEditor();
+            var pasted = new List<object[]>();
+            view.RowUpdating += (columns, values, newRow) => { pasted.Add(values); return newRow; };
+            view.SetHasTable(true);
+            var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
+            grid.SelectAll();
+            Assert.Equal(2, grid.SelectedItems.Count);
+            Click(control.FindControl<MenuItem>("copyRowWithHeader"));
+            var clipboard = TopLevel.GetTopLevel(FormBase.gMainWindow).Clipboard;
+            Assert.Equal("id\tname\tdata" + Environment.NewLine + "1\t'a'\t0x0102" + Environment.NewLine + "2\tNULL\tNULL",
+                clipboard.GetTextAsync().Result);
+
+            Click(control.FindControl<MenuItem>("pasteRow"));
+            Assert.Equal(2, pasted.Count);
+            Assert.Equal(new object[] { 2, DBNull.Value, DBNull.Value }, pasted[1]);
+            Assert.Equal(4, grid.ItemsSource.Cast<object>().Count());
+        }
+    }
+}
