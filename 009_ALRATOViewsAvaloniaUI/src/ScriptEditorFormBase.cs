@@ -242,6 +242,37 @@ namespace ALRATO.Views.AvaloniaUI
             }
         }
 
+        /// <summary>
+        /// A tab whose Tag is its page info; the header holds the favorite mark, the short caption
+        /// and a close button.
+        /// </summary>
+        private ScriptEditorFormPageInfo CreateScriptPage(int id, string caption, Control content, bool isFavorite)
+        {
+            var headerPanel = new StackPanel { Orientation = Orientation.Horizontal };
+            var pageText = new TextBlock { Text = GetShortCaption(caption, true), VerticalAlignment = VerticalAlignment.Center };
+            var closeButton = new Button { Content = "\u2715", Padding = new Thickness(2, 0), Margin = new Thickness(4, 0, 0, 0) };
+            closeButton.Click += ScriptClose_Click;
+            Image pageIcon = isFavorite
+                ? new Image { Source = ResourceLoader.LoadAvaloniaBitmap("CqlEditor/favorite.png"), Stretch = Stretch.None }
+                : null;
+            if (pageIcon != null)
+                headerPanel.Children.Add(pageIcon);
+            headerPanel.Children.Add(pageText);
+            headerPanel.Children.Add(closeButton);
+            var page = new TabItem { Header = headerPanel, Content = content };
+            ToolTip.SetTip(page, caption);
+            var pageInfo = new ScriptEditorFormPageInfo(id, page, headerPanel, pageIcon, pageText, closeButton);
+            page.Tag = pageInfo;
+            return pageInfo;
+        }
+
+        public void AddFavorite(int id, string caption, string text)
+        {
+            var favoriteItem = new MenuItem { Header = GetShortCaption(caption, false), Tag = id };
+            favoriteItem.Click += FavoriteButton_Click;
+            mDataModel.FavoriteList.Add(favoriteItem);
+        }
+
         private void ScriptClose_Click(object sender, RoutedEventArgs e)
         {
             ScriptEditorFormPageInfo pageInfo = GetAllPages().FirstOrDefault(page => (object)page.PageCloseButton == sender);
