@@ -6,66 +6,26 @@ using Avalonia.Controls;
 
 namespace ALRATO.Views.AvaloniaUI
 {
+    /// <summary>
+    /// The members this part adds to SaveFileControl: they work on the same text box as Editor and
+    /// FileName, so the dialog result and the typed name both end up in this one box.
+    /// </summary>
     [Browsable(true)]
-    public partial class SaveFileControl : UserControl
+    public partial class SaveFileControl
     {
-        /// <summary>
-        /// Shared by Editor and FileName, so the dialog result and the typed name both end up in
-        /// this one box.
-        /// </summary>
-        protected TextBox path;
-        protected Button dotsBtn;
-        protected SaveFileDialog saveDlg;
         private string initFileName;
-        
-        public SaveFileControl()
-        {
-            InitializeComponent();
-            
-            path = this.FindControlEx<TextBox>("txtGenFilePath");
-            dotsBtn = this.FindControlEx<Button>("btnGenDots");
-            saveDlg = new SaveFileDialog();
-            
-            dotsBtn.Click += delegate
-            {
-                #pragma warning disable 4014
-                DialogAddFilters(saveDlg, GetFilters());
-                saveDlg.InitialFileName = initFileName;
-                saveDlg.ShowAsync(FindParentWindow()).ContinueWith(t =>
-                {
-                    // An empty or null result means the dialog was cancelled; the box keeps its
-                    // current text.
-                    if (t.Result == null || string.IsNullOrEmpty(t.Result))
-                        return;
-                    // Runs in a task continuation, so the box update may not happen on the UI
-                    // thread.
-                    Editor.Text = t.Result;
-                    // Overwrites the full path just set by Editor.Text, so the box ends up holding
-                    // only the bare name, e.g. "C:\logs\run.log" becomes "run".
-                    FileName = Path.GetFileNameWithoutExtension(t.Result);
-                });
-            };
-        }
-
-        internal virtual string[][] GetFilters()
-        {
-            return null;
-        }
 
         public new object DataContext
         {
-            get => path.DataContext;
-            set => path.DataContext = value;
+            get => mFileNameEditor.DataContext;
+            set => mFileNameEditor.DataContext = value;
         }
-
-        public string FileName { get => path.Text; set => path.Text = value; }
-        public TextBox Editor => path;
 
         bool? IsOptional;
 
         public string InitialFileName
         {
-            get => path.Text; set
+            get => mFileNameEditor.Text; set
             {
                 int num = value.LastIndexOfAny(new char[]
                 {
@@ -76,13 +36,13 @@ namespace ALRATO.Views.AvaloniaUI
                 if (num > 0)
                 {
                     initFileName = value.Substring(num + 1);
-                    path.Text = value.Substring(0, num);
+                    mFileNameEditor.Text = value.Substring(0, num);
                 }
                 else
-                    path.Text = value;
+                    mFileNameEditor.Text = value;
                 // Resolves a relative folder against the current working directory; throws if the
                 // text is empty or holds invalid path characters.
-                path.Text = Path.GetFullPath(path.Text);
+                mFileNameEditor.Text = Path.GetFullPath(mFileNameEditor.Text);
 
             }
         }
@@ -94,10 +54,10 @@ namespace ALRATO.Views.AvaloniaUI
             if (IsOptional is null)
                 IsOptional = false;
             if (IsOptional.Value)
-                path.Text = null;
+                mFileNameEditor.Text = null;
             else
             {
-                path.Text = path.Watermark;
+                mFileNameEditor.Text = mFileNameEditor.Watermark;
             }
         }
     }

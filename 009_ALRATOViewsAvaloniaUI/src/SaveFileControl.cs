@@ -18,7 +18,7 @@ namespace ALRATO.Views.AvaloniaUI
 	/// This control allows a user to choose a new or existing filename and returns it
 	/// </summary>
 	[Obfuscation(Exclude = true, ApplyToMembers = true)]
-	public class SaveFileControl : UserControl
+	public partial class SaveFileControl : UserControl
 	{
         #region Public properties
 
