@@ -5,6 +5,7 @@ namespace ALRATO.Views.AvaloniaUI
    using System.Linq;
    using Avalonia;
    using Avalonia.Controls;
+   using Avalonia.Input;
    using Avalonia.Interactivity;
    using Avalonia.Markup.Xaml;
 
@@ -20,7 +21,7 @@ namespace ALRATO.Views.AvaloniaUI
             Index = gIndexCounter++;
          }
 
-         internal string Caption
+         public string Caption
          {
             get;
          }
@@ -174,13 +175,13 @@ namespace ALRATO.Views.AvaloniaUI
             MoveToLeft(item);
       }
 
-      private void LeftList_DoubleTapped(object sender, RoutedEventArgs e)
+      private void LeftList_DoubleTapped(object sender, TappedEventArgs e)
       {
          if (mLeftList.SelectedItem != null)
             MoveToRight((DualListItem)mLeftList.SelectedItem);
       }
 
-      private void RightList_DoubleTapped(object sender, RoutedEventArgs e)
+      private void RightList_DoubleTapped(object sender, TappedEventArgs e)
       {
          if (mRightList.SelectedItem != null)
             MoveToLeft((DualListItem)mRightList.SelectedItem);

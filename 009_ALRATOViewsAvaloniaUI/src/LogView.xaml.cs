@@ -153,6 +153,21 @@ namespace ALRATO.Views.AvaloniaUI
             miCopy.IsEnabled = mTextBox.SelectedText != String.Empty;
         }
 
+        private void Copy_Click(object sender, RoutedEventArgs e)
+        {
+            mTextBox.Copy();
+        }
+
+        private void SelectAll_Click(object sender, RoutedEventArgs e)
+        {
+            mTextBox.SelectAll();
+        }
+
+        private void Find_Click(object sender, RoutedEventArgs e)
+        {
+            ApplicationCommands.Find.Execute(null, mTextBox.TextArea);
+        }
+
         #endregion
 
         #region Properties

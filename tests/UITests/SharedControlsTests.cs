@@ -1,6 +1,14 @@
 using System;
 using System.Linq;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Media;
+using Avalonia.VisualTree;
+using AvaloniaEdit;
+using AvaloniaEdit.Rendering;
 using Avalonia.Headless.XUnit;
 using ALRATO.MVP.Views;
 using ALRATO.Views.AvaloniaUI;
@@ -43,5 +51,72 @@ namespace UITests
             Assert.Equal("in.cql", seen);
             Assert.Equal("log", FileDialogHelper.FileDialogFilterFromString(save.Filter)[2].Extensions[0]);
         }
+
+        static string[] Captions(DualList list, string name) =>
+            list.FindControl<ListBox>(name).Items.Cast<object>().Select(i => (string)i.GetType().GetProperty("Caption").GetValue(i)).ToArray();
+
+        [AvaloniaFact]
+        public void DualList_MovesItemsBothWaysKeepingTheirOrder()
+        {
+            var list = new DualList();
+            foreach (string caption in new[] { "a", "b", "c" })
+                list.AddItemToLeft(caption);
+            var selected = new System.Collections.Generic.List<string>();
+            list.OnItemSelected += caption => selected.Add(caption);
+            list.MoveToRight("c");
+            list.MoveToRight("a");
+            Assert.Equal(new[] { "a", "c" }, Captions(list, "rightList"));
+            Assert.Equal(new[] { "c", "a" }, selected);
+            Click(list.FindControl<Button>("selectOne"));
+            Assert.Equal(new[] { "a", "b", "c" }, Captions(list, "rightList"));
+            Assert.False(list.FindControl<Button>("selectAll").IsEnabled);
+            list.MoveToLeft("b");
+            Click(list.FindControl<Button>("unselectAll"));
+            Assert.Equal(new[] { "a", "b", "c" }, Captions(list, "leftList"));
+            Assert.Empty(Captions(list, "rightList"));
+        }
+
+        static void Click(Button button) => button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+        static (Window, LogViewControl) ShowLog()
+        {
+            var log = new LogViewControl();
+            var window = new Window { Width = 600, Height = 300, Content = log };
+            window.Show();
+            return (window, log);
+        }
+
+        [AvaloniaFact]
+        public void LogView_ColoursAppendedErrorsAndRaisesHyperlinkClicks()
+        {
+            var (window, log) = ShowLog();
+            var editor = log.FindControl<TextEditor>("textEditor");
+            Assert.Equal("Log", editor.SyntaxHighlighting.Name);
+            log.AddHyperlinkPattern(@"line \d+");
+            log.AppendText("see line 12\n");
+            log.AppendError("boom");
+            Assert.Equal("see line 12\nboom", log.LogText);
+            var textView = editor.TextArea.TextView;
+            window.UpdateLayout();
+            textView.EnsureVisualLines();
+            var errorRun = textView.GetOrConstructVisualLine(editor.Document.GetLineByNumber(2)).Elements[0];
+            Assert.Equal(Colors.Red, ((ISolidColorBrush)errorRun.TextRunProperties.ForegroundBrush).Color);
+            string clicked = null;
+            log.OnHyperlinkClicked += (_, link) => clicked = link;
+            var point = textView.GetVisualPosition(new TextViewPosition(1, 7), VisualYPosition.LineMiddle) - textView.ScrollOffset;
+            var inWindow = textView.TranslatePoint(point, window).Value;
+            window.MouseDown(inWindow, MouseButton.Left);
+            window.MouseUp(inWindow, MouseButton.Left);
+            Assert.Equal("line 12", clicked);
+            log.LogText = "new";
+            Click(log, "miSelectAll");
+            Click(log, "miCopy");
+            Assert.Equal("new", window.Clipboard.GetTextAsync().Result);
+            Click(log, "miFind");
+            Assert.True(editor.SearchPanel.IsOpened);
+        }
+
+        static void Click(Control owner, string menuItem) =>
+            owner.FindControl<MenuItem>(menuItem).RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
     }
 }
