@@ -226,6 +226,23 @@ namespace Cassandra.AvaloniaUI
                 this.NavigateScriptWasExecuted(lineNumber - 1, columnNumber - 1);
         }
 
+        /// <summary>
+        /// The result area under the scripts: the Log and Data tabs, and the wait panel shown in
+        /// their place while a script runs.
+        /// </summary>
+        private void CreateAdditionalControls()
+        {
+            this.mOutput = new LogViewControl();
+            this.mOutput.OnHyperlinkClicked += this.Output_OnHyperlinkClicked;
+            this.mLogTab = new TabItem { Header = "Log", Content = this.mOutput };
+            this.mDataTab = new TabItem { Header = "Data" };
+            this.mResultTabControl = new TabControl { Items = { this.mLogTab, this.mDataTab } };
+            this.mWaitControl = new WaitControl { Margin = new Thickness(12) };
+            this.mWaitControl.AbortButton.Click += this.AbortButton_Click;
+            this.ResultPanel.Children.Add(this.mResultTabControl);
+            this.ResultPanel.Children.Add(this.mWaitControl);
+        }
+
         private void ShowExecutingPanel(bool isVisible)
         {
             if (isVisible)

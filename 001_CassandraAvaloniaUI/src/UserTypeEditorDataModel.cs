@@ -11,6 +11,6 @@ namespace Cassandra.AvaloniaUI
         /// The getter-only property always returns the same collection, so bindings to it stay
         /// valid and receive add and remove notifications.
         /// </summary>
-        internal ObservableCollection<UserTypeEditorViewField> Columns { get; } = new ObservableCollection<UserTypeEditorViewField>();
+        public ObservableCollection<UserTypeEditorViewField> Columns { get; } = new ObservableCollection<UserTypeEditorViewField>();
     }
 }

@@ -140,7 +140,7 @@ namespace Cassandra.AvaloniaUI
                 if (mTabControl.SelectedItem == mPropertiesPage)
                     return UserTypeEditorViewPage.Properties;
                 else if (mTabControl.SelectedItem == mCqlPage)
-                    return UserTypeEditorViewPage.Cql;
+                    return UserTypeEditorViewPage.CQL;
 
                 // Thrown when neither known tab is selected, for example when nothing is selected
                 // at all.
@@ -154,7 +154,7 @@ namespace Cassandra.AvaloniaUI
                     case UserTypeEditorViewPage.Properties:
                         tabPage = mPropertiesPage;
                         break;
-                    case UserTypeEditorViewPage.Cql:
+                    case UserTypeEditorViewPage.CQL:
                         tabPage = mCqlPage;
                         break;
 
@@ -242,7 +242,7 @@ namespace Cassandra.AvaloniaUI
                 OnActivePageChanged?.Invoke();
         }
 
-        private void ColumnsGrid_DoubleTapped(object sender, RoutedEventArgs e)
+        private void ColumnsGrid_DoubleTapped(object sender, Avalonia.Input.TappedEventArgs e)
         {
             // A double tap edits only when the edit action is enabled, matching the button's
             // state.

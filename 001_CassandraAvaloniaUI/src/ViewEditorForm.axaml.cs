@@ -6,7 +6,6 @@ using ALRATO.MVP.Views.ViewControl;
 using ALRATO.Views;
 using ALRATO.Views.AvaloniaUI;
 using Control = Avalonia.Controls.Control;
-using IControl = Avalonia.Controls.IControl;
 using KeyEventArgs = Avalonia.Input.KeyEventArgs;
 using Orientation = Avalonia.Layout.Orientation;
 
