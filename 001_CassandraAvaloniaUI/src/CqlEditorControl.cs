@@ -24,8 +24,8 @@ namespace Cassandra.AvaloniaUI
         /// </summary>
         static internal Avalonia.Media.IImage TableImage { get; } = CassandraImageLoader.GetAvaloniaImage("table.png");
         static internal Avalonia.Media.IImage UdtImage { get; } = CassandraImageLoader.GetAvaloniaImage("UserType.png");
-        static internal Avalonia.Media.IImage FieldImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column.png ");
-        static internal Avalonia.Media.IImage FieldPrimaryKeyImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column_key.png ");
+        static internal Avalonia.Media.IImage FieldImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column.png");
+        static internal Avalonia.Media.IImage FieldPrimaryKeyImage { get; } = CassandraImageLoader.GetAvaloniaImage("table_column_key.png");
         #endregion
         #region keyword
         static internal Avalonia.Media.IImage KeywordImage { get { return null; } }

@@ -11,8 +11,10 @@ namespace ALRATO.Views.AvaloniaUI
 	using AvaloniaEdit.Rendering;
 	using Avalonia;
 	using Avalonia.Controls;
+	using Avalonia.Controls.Templates;
 	using Avalonia.Input;
 	using Avalonia.Interactivity;
+	using Avalonia.Layout;
 	using Avalonia.Markup.Xaml;
 	using Avalonia.Media;
 	using Avalonia.Media.Imaging;
@@ -546,6 +548,14 @@ namespace ALRATO.Views.AvaloniaUI
 			mCompletionWindow.Width = 300;
 			mCompletionWindow.CompletionList.IsFiltering = true;
 			mCompletionWindow.Closed += CompletionWindow_Closed;
+			// Each entry shows its kind's image and its text in its kind's colour.
+			mCompletionWindow.CompletionList.DataTemplates.Add(new FuncDataTemplate<CompletionData>((data, _) =>
+			{
+				var text = new TextBlock() { Text = data.Text, VerticalAlignment = VerticalAlignment.Center };
+				if (data.ForeColor != null)
+					text.Foreground = data.ForeColor;
+				return new StackPanel() { Orientation = Orientation.Horizontal, Children = { new Image() { Source = data.Image, Width = 16, Height = 16, Margin = new Thickness(0, 0, 4, 0) }, text } };
+			}));
 
 			mCompletionWindow.StartOffset = startOffset;
 			var data = mCompletionWindow.CompletionList.CompletionData;

@@ -8,10 +8,13 @@ using Avalonia.Interactivity;
 using Avalonia.Media;
 using Avalonia.VisualTree;
 using AvaloniaEdit;
+using AvaloniaEdit.CodeCompletion;
 using AvaloniaEdit.Rendering;
 using Avalonia.Headless.XUnit;
 using ALRATO.MVP.Views;
+using ALRATO.MVPCommon.ScriptEditor;
 using ALRATO.Views.AvaloniaUI;
+using Cassandra.AvaloniaUI;
 using Xunit;
 
 namespace UITests
@@ -118,5 +121,59 @@ namespace UITests
 
         static void Click(Control owner, string menuItem) =>
             owner.FindControl<MenuItem>(menuItem).RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+
+        [AvaloniaFact]
+        public void CqlEditor_LoadsHighlightingAndItsMenuEditsChangeTheText()
+        {
+            var cql = new CqlEditorControl { CommentPrefix = "--" };
+            new Window { Content = cql }.Show();
+            cql.FindControl<TextEditor>("textEditor").TextArea.Focus();
+            Assert.Equal("CQL", cql.FindControl<TextEditor>("textEditor").SyntaxHighlighting.Name);
+            cql.ScriptText = "select a\nfrom t";
+            foreach (string item in new[] { "miMakeUppercase", "miCommentSelection", "miIncreaseIndent" })
+            {
+                cql.SelectAll();
+                Click(cql, item);
+            }
+            Assert.Equal("    --SELECT A\n    --FROM T", cql.ScriptText);
+            foreach (string item in new[] { "miDecreaseIndent", "miUncommentSelection", "miMakeLowercase" })
+            {
+                cql.SelectAll();
+                Click(cql, item);
+            }
+            Assert.Equal("select a\nfrom t", cql.ScriptText);
+        }
+
+        [AvaloniaFact]
+        public void CqlEditor_CompletionOpensOnTypingAndInsertsTheChosenItem()
+        {
+            var cql = new CqlEditorControl();
+            var window = new Window { Width = 600, Height = 300, Content = cql };
+            window.Show();
+            cql.OnCompletionRequest += (ScriptEditorControlBase _, out int start, out int length, out System.Collections.Generic.ICollection<CompletionItem> items) =>
+            {
+                start = 0;
+                length = cql.CursorIndex;
+                items = new[] { new CompletionItem("keyword", "select"), new CompletionItem("table", "users") };
+            };
+            cql.OnCompletionInsert += (ScriptEditorControlBase _, string text, int cursor, out int start, out int length, out string insertion) =>
+            {
+                start = 0;
+                length = cursor;
+                insertion = text + " ";
+            };
+            var editor = cql.FindControl<TextEditor>("textEditor");
+            editor.TextArea.Focus();
+            window.KeyPress(Key.Space, RawInputModifiers.Control, PhysicalKey.Space, " ");
+            window.KeyTextInput(" ");
+            window.KeyRelease(Key.Space, RawInputModifiers.Control, PhysicalKey.Space, " ");
+            // The open completion window is a popup outside the window's trees.
+            var list = ((CompletionWindow)typeof(ScriptEditorControlBase).GetField("mCompletionWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cql)).CompletionList;
+            Assert.Equal(new[] { "select/Blue", "users/SteelBlue" }, list.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text + "/" + t.Foreground));
+            Assert.Equal("", cql.ScriptText);
+            window.KeyTextInput("u");
+            window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, "\r");
+            Assert.Equal("users ", cql.ScriptText);
+        }
     }
 }
