@@ -1,10 +1,12 @@
 using System;
 using Avalonia;
 using ALRATO.DI;
+using ALRATO.MVP.ProcessModel.View;
 using ALRATO.MVP.Views;
 using ALRATO.MVP.Views.WindowManager;
 using ALRATO.MVPCommon.Workarea;
 using ALRATO.Views.AvaloniaUI;
+using ALRATO.Views.AvaloniaUI.Dialogs;
 
 namespace Cassandra.AvaloniaUI
 {
@@ -31,6 +33,13 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IViewControlFactory, ViewControlFactory>();
             container.RegisterType<IStartPageView, StartPageForm>();
             container.RegisterType<IAboutView, AboutForm>();
+            container.RegisterType<IConfirmationDialogView, ConfirmationDialogControl>();
+            container.RegisterType<IErrorDialogView, ErrorDialogControl>();
+            container.RegisterType<IInformationDialogView, InformationDialogControl>();
+            container.RegisterType<IInputDialogView, InputDialogControl>();
+            container.RegisterType<IShowCommandView, ShowCqlCommandForm>();
+            container.RegisterType<IProgressView, ProgressForm>();
+            container.RegisterType<IEnterLicenseCodeView, EnterLicenseCodeForm>();
             return container;
         }
 
@@ -39,7 +48,8 @@ namespace Cassandra.AvaloniaUI
             return new MenuCommandList(
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
-                    new ScreenMenuCommand("About", c => c.Resolve<IAboutView>())));
+                    new ScreenMenuCommand("About", c => c.Resolve<IAboutView>()),
+                    new ScreenMenuCommand("Enter Registration Code", c => c.Resolve<IEnterLicenseCodeView>())));
         }
 
         /// <summary>

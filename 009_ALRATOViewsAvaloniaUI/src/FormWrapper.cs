@@ -40,6 +40,26 @@ namespace ALRATO.Views.AvaloniaUI
             // The task has finished by now, so Result does not block. A faulted task throws here.
             return task.Result;
         }
+
+        /// <summary>
+        /// Waits on a dialog's task in a nested dispatcher loop, as ShowDialogSync does.
+        /// </summary>
+        [Obsolete("Use async")]
+        public static void WaitSync(this Task task)
+        {
+            var cts = new CancellationTokenSource();
+            task.ContinueWith(_ => cts.Cancel());
+            Dispatcher.UIThread.MainLoop(cts.Token);
+            // Rethrows a faulted dialog's exception.
+            task.GetAwaiter().GetResult();
+        }
+
+        [Obsolete("Use async")]
+        public static TResult WaitSync<TResult>(this Task<TResult> task)
+        {
+            ((Task)task).WaitSync();
+            return task.Result;
+        }
     }
     
     public class FormBase : Window 

@@ -58,6 +58,12 @@ namespace ALRATO.Views.AvaloniaUI.Dialogs
             return (mDialogResult == ConfirmationDialogViewResult.Yes);
         }
 
+        [Obsolete("Use Async")]
+        public ConfirmationDialogViewResult ShowYesNoCancelDialog(string message) => ShowYesNoCancelDialogAsync(message).WaitSync();
+
+        [Obsolete("Use Async")]
+        public bool ShowYesNoDialog(string message) => ShowYesNoDialogAsync(message).WaitSync();
+
         private void ShowCancelButton(bool showCancel)
         {
             mCancelButton.IsVisible = showCancel;

@@ -40,6 +40,9 @@ namespace ALRATO.Views.AvaloniaUI.Dialogs
             await ShowDialogAsync();
         }
 
+        [System.Obsolete("Use Async")]
+        public void ShowError(string message, string stackTrace) => ShowErrorAsync(message, stackTrace).WaitSync();
+
         protected override void CloseButtonClicked()
         {
             base.CloseButtonClicked();
