@@ -4,6 +4,8 @@ using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using ALRATO.MVP.Views;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace ALRATO.Views.AvaloniaUI
 {
@@ -47,10 +49,30 @@ namespace ALRATO.Views.AvaloniaUI
              }));
         }
 
+        /// <summary>
+        /// Gives the control a context menu of the given entries, each run by its command; an entry
+        /// whose command cannot run is hidden each time the menu opens.
+        /// </summary>
+        public static void CreateContextMenu(this Control control, IEnumerable<ContextMenuItem> items)
+        {
+            var contextMenu = new ContextMenu();
+            foreach (ContextMenuItem item in items)
+            {
+                var menuItem = new MenuItem() { Header = item.Caption, Command = item.Command, InputGesture = item.Gesture };
+                if (item.Image != null)
+                    menuItem.Icon = new Image() { Source = item.Image };
+                contextMenu.Items.Add(menuItem);
+                if (item.SeparatorAfter)
+                    contextMenu.Items.Add(new Separator());
+            }
+            contextMenu.Opened += contextMenu_MenuOpened;
+            control.ContextMenu = contextMenu;
+        }
+
         private static void contextMenu_MenuOpened(object? sender, RoutedEventArgs e)
         {
             var contextMenu = (ContextMenu)(sender as ContextMenu);
-            foreach (MenuItem menuItem in contextMenu.Items)
+            foreach (MenuItem menuItem in contextMenu.Items.OfType<MenuItem>())
             {
                 if (menuItem.Command != null)
                 {

@@ -77,6 +77,8 @@ namespace ALRATO.Views.AvaloniaUI
             DialogHostRecord record = mDialogs[index];
             
             mContainer.Children.Remove(record.Container);
+            // Frees the control from its border, so the same dialog can be shown again.
+            record.UserControlBorder.Child = null;
             mDialogs.RemoveAt(index);
             
             // The awaiting caller resumes after the record is removed from the list.

@@ -12,7 +12,15 @@ using AvaloniaEdit.CodeCompletion;
 using AvaloniaEdit.Rendering;
 using Avalonia.Headless.XUnit;
 using ALRATO.MVP.Views;
+using ALRATO.MVP.ProcessModel.Model;
+using ALRATO.MVP.ProcessModel.Presenter;
+using ALRATO.MVP.ProcessModel.View;
 using ALRATO.MVPCommon.ScriptEditor;
+using ALRATO.Views.AvaloniaUI.Dialogs;
+using Avalonia.LogicalTree;
+using Avalonia.Threading;
+using System.Threading;
+using System.Threading.Tasks;
 using ALRATO.Views.AvaloniaUI;
 using Cassandra.AvaloniaUI;
 using Xunit;
@@ -174,6 +182,118 @@ namespace UITests
             window.KeyTextInput("u");
             window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, "\r");
             Assert.Equal("users ", cql.ScriptText);
+        }
+
+        // The newest dialog shown over the main window.
+        static T Open<T>(MainForm mainForm) where T : Control =>
+            mainForm.FindControl<Grid>("topGrid").Children.Last().GetLogicalDescendants().OfType<T>().Single();
+
+        static void Press(MainForm mainForm, string button) =>
+            Click(mainForm.FindControl<Grid>("topGrid").Children.Last().GetLogicalDescendants().OfType<Button>().Single(b => b.Name == button));
+
+        [AvaloniaFact]
+        public async Task ConfirmationAndErrorDialogs_ReturnTheButtonPressedAndShowTheStackTrace()
+        {
+            var (container, mainForm) = TestApp.Start();
+            var confirm = container.Resolve<IConfirmationDialogView>();
+            var answer = confirm.ShowYesNoCancelDialogAsync("Drop?");
+            Assert.Equal("Drop?", Open<TextBox>(mainForm).Text);
+            Press(mainForm, "noButton");
+            Assert.Equal(ConfirmationDialogViewResult.No, await answer);
+            var yesNo = confirm.ShowYesNoDialogAsync("Drop?");
+            Assert.False(Open<ConfirmationDialogControl>(mainForm).FindControl<Button>("cancelButton").IsVisible);
+            Press(mainForm, "yesButton");
+            Assert.True(await yesNo);
+            Dispatcher.UIThread.Post(() => Press(mainForm, "cancelButton"));
+            Assert.Equal(ConfirmationDialogViewResult.Cancel, confirm.ShowYesNoCancelDialog("Drop?"));
+            var error = container.Resolve<IErrorDialogView>().ShowErrorAsync("Failed", "at X");
+            Assert.Equal("Failed" + Environment.NewLine + "Stack trace: at X", Open<TextBox>(mainForm).Text);
+            Press(mainForm, "closeButton");
+            await error;
+        }
+
+        [AvaloniaFact]
+        public async Task InputDialog_RefusesEmptyTextUnlessAllowed()
+        {
+            var (container, mainForm) = TestApp.Start();
+            var input = container.Resolve<IInputDialogView>();
+            var text = input.ShowAsync("Rename", "Name", " ");
+            var ok = Open<InputDialogControl>(mainForm).FindControl<Button>("buttonOk");
+            Assert.False(ok.IsEnabled);
+            Open<TextBox>(mainForm).Text = "users";
+            Assert.True(ok.IsEnabled);
+            Press(mainForm, "buttonOk");
+            Assert.Equal("users", await text);
+            text = input.ShowAsync("Rename", "Name", "", true);
+            Assert.True(ok.IsEnabled);
+            Press(mainForm, "buttonCancel");
+            Assert.Null(await text);
+        }
+
+        [AvaloniaFact]
+        public async Task ProgressRun_ShowsWorkerMessagesStopsErrorsAndClosesOnSuccess()
+        {
+            var (container, mainForm) = TestApp.Start();
+            var model = new ProgressModel { CloseOnSuccess = true };
+            var view = (ProgressForm)container.Resolve<IProgressView>();
+            new ProgressPresenter(model, view);
+            await model.Start(manager => manager.SetStatusMessage("step 1", false));
+            Assert.Empty(mainForm.FindControl<Grid>("topGrid").GetLogicalDescendants().OfType<ProgressForm>());
+            Assert.Equal("step 1\n", view.FindControl<TextBox>("edMessages").Text);
+
+            (model, view) = (new ProgressModel(), (ProgressForm)container.Resolve<IProgressView>());
+            new ProgressPresenter(model, view);
+            var stop = view.FindControl<Button>("buStop");
+            var run = model.Start(_ => throw new InvalidOperationException("bad row"));
+            while (!stop.IsEnabled || (string)stop.Content != "Close")
+                await Task.Delay(10);
+            Assert.Equal("bad row\n", view.FindControl<TextBox>("edMessages").Text);
+            Assert.Same(view, Open<ProgressForm>(mainForm));
+            Click(stop);
+            await run;
+
+            (model, view) = (new ProgressModel(), (ProgressForm)container.Resolve<IProgressView>());
+            new ProgressPresenter(model, view);
+            stop = view.FindControl<Button>("buStop");
+            run = model.Start(manager =>
+            {
+                while (!manager.Stopping)
+                    Thread.Sleep(10);
+            });
+            Assert.Equal("Stop", stop.Content);
+            Click(stop);
+            Assert.False(stop.IsEnabled);
+            await run;
+            Assert.True(model.IsAborted);
+            Assert.Empty(mainForm.FindControl<Grid>("topGrid").GetLogicalDescendants().OfType<ProgressForm>());
+        }
+
+        [AvaloniaFact]
+        public void CommandViewer_ShowsTheTextReadOnlyAndCopiesIt()
+        {
+            var (container, mainForm) = TestApp.Start();
+            var viewer = container.Resolve<IShowCommandView>();
+            viewer.SetCommandText("select * from users");
+            var editor = ((Control)viewer).GetLogicalDescendants().OfType<CqlEditorControl>().Single();
+            Assert.True(editor.ReadOnly);
+            Assert.Equal("select * from users", editor.ScriptText);
+            viewer.CopyToClipboard.Click();
+            Click(((Control)viewer).FindControl<Button>("copyToClipboardButton"));
+            Assert.Equal("select * from users", mainForm.Clipboard.GetTextAsync().Result);
+        }
+
+        [AvaloniaFact]
+        public void EnterRegistrationCode_OpensFromHelpAfterAboutAndCancelClosesIt()
+        {
+            var (_, mainForm) = TestApp.Start();
+            var help = mainForm.FindControl<Menu>("mainMenu").Items.OfType<MenuItem>().Last();
+            var captions = help.Items.OfType<MenuItem>().Select(i => i.Header as string).ToList();
+            Assert.Equal(captions.IndexOf("About") + 1, captions.IndexOf("Enter Registration Code"));
+            StartTests.Click(StartTests.FindMenuItem(mainForm, "Enter Registration Code"));
+            var form = Open<EnterLicenseCodeForm>(mainForm);
+            form.LicenseCode.Value = "ABC";
+            form.Cancel.Click();
+            Assert.Empty(mainForm.FindControl<Grid>("topGrid").GetLogicalDescendants().OfType<EnterLicenseCodeForm>());
         }
     }
 }
