@@ -41,16 +41,37 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IProgressView, ProgressForm>();
             container.RegisterType<IEnterLicenseCodeView, EnterLicenseCodeForm>();
             container.RegisterType<NoSQLManager.Cassandra.Views.IDataEditorView, DataEditorControl2>();
+            container.RegisterType<NoSQLManager.Cassandra.Views.ICQLEditorView, CqlEditorForm>();
+            container.RegisterType<NoSQLManager.Cassandra.Views.IUdfEditorView, UdfEditorForm>();
+            container.RegisterType<NoSQLManager.Cassandra.Views.IAggregateEditorView, AggregateEditorForm>();
+            container.RegisterType<NoSQLManager.Cassandra.Views.IUserTypeEditorView, UserTypeEditorForm>();
+            container.RegisterType<NoSQLManager.Cassandra.Views.IViewEditorView, ViewEditorForm>();
             return container;
         }
 
         public static MenuCommandList CreateMainMenu()
         {
             return new MenuCommandList(
+                new MenuCommandGroup("Editors",
+                    new ScreenMenuCommand("CQL Editor", c => NewCqlEditor(c), true),
+                    new ScreenMenuCommand("UDF Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IUdfEditorView>()),
+                    new ScreenMenuCommand("Aggregate Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IAggregateEditorView>()),
+                    new ScreenMenuCommand("User Type Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IUserTypeEditorView>()),
+                    new ScreenMenuCommand("View Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IViewEditorView>())),
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
                     new ScreenMenuCommand("About", c => c.Resolve<IAboutView>()),
                     new ScreenMenuCommand("Enter Registration Code", c => c.Resolve<IEnterLicenseCodeView>())));
+        }
+
+        /// <summary>
+        /// The CQL editor opens with one empty script tab to type in; further tabs are the caller's.
+        /// </summary>
+        private static NoSQLManager.Cassandra.Views.ICQLEditorView NewCqlEditor(IDIContainer container)
+        {
+            var editor = container.Resolve<NoSQLManager.Cassandra.Views.ICQLEditorView>();
+            editor.AddTab(0, string.Empty, "Script 1", false);
+            return editor;
         }
 
         /// <summary>

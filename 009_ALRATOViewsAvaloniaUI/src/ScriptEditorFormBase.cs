@@ -636,11 +636,11 @@ namespace ALRATO.Views.AvaloniaUI
         }
 
         /// <summary>
-        /// Throws if no tab is selected. It is null when the selected page has no editor, such as
-        /// the execute-from-file page.
+        /// Null when no tab is selected or the selected page has no editor, such as the
+        /// execute-from-file page.
         /// </summary>
-        private ScriptEditorControlBase ActiveScript => ((ScriptEditorFormPageInfo)(mScriptsTabControl.SelectedItem as TabItem).Tag).HasScriptEditor
-                ? ((ScriptEditorFormPageInfo)(mScriptsTabControl.SelectedItem as TabItem).Tag).ScriptEditor : null;
+        private ScriptEditorControlBase ActiveScript =>
+            ((mScriptsTabControl.SelectedItem as TabItem)?.Tag as ScriptEditorFormPageInfo)?.ScriptEditor;
 
         #region IScriptEditorView Members
 

@@ -1,17 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.LogicalTree;
 using Avalonia.Interactivity;
 using ALRATO.CassanrdraUtils.Data;
 using ALRATO.DI;
 using ALRATO.MVP.Views;
 using ALRATO.Views.AvaloniaUI;
 using Cassandra;
+using Cassandra.AvaloniaUI;
 using NoSQLManager.Cassandra.Views;
 using Xunit;
 
@@ -166,6 +171,127 @@ namespace UITests
             Assert.Equal(2, pasted.Count);
             Assert.Equal(new object[] { 2, DBNull.Value, DBNull.Value }, pasted[1]);
             Assert.Equal(4, grid.ItemsSource.Cast<object>().Count());
+        }
+
+        private static T Open<T>(MainForm mainForm, string caption)
+        {
+            StartTests.Click(StartTests.FindMenuItem(mainForm, caption));
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            var tab = (TabItem)mainForm.FindControl<TabControl>("mainTabControl").SelectedItem;
+            return Assert.IsAssignableFrom<T>(tab.Content);
+        }
+
+        [AvaloniaFact]
+        public void CqlEditor_TabsFavouritesExecuteKeysAndLogLinks()
+        {
+            var (_, mainForm) = TestApp.Start();
+            var view = Open<ICQLEditorView>(mainForm, "CQL Editor");
+            var form = (Control)view;
+            var events = new List<string>();
+            view.ScriptRemoved += id => events.Add("removed " + id);
+            view.FavoriteTabOpened += id => events.Add("favorite " + id);
+            view.SelectedTextChanged += (text, line) => events.Add("selected " + text);
+            view.ExecuteControl.OnClick += _ => events.Add("all");
+            view.ExecuteUnderCursorControl.OnClick += _ => events.Add("cursor");
+            view.ExecuteSelectedControl.OnClick += _ => events.Add("selection");
+            view.AddTab(1, "select 1;\nselect a from t;", "A caption longer than fifteen", false);
+            view.AddTab(2, string.Empty, "fav", true);
+            var tabs = form.FindControl<TabControl>("tcScripts");
+            var pages = tabs.Items.Cast<TabItem>().Select(t => (ScriptEditorFormPageInfo)t.Tag).ToList();
+            Assert.Equal(new[] { "Script 1", "A caption lo...", "fav" }, pages.Select(p => p.PageText.Text));
+            Assert.Equal(new[] { false, false, true }, pages.Select(p => p.PageIcon != null));
+
+            view.AddFavorite(7, "saved", "select 7;");
+            Click(form.FindControl<Button>("bFavoriteScripts"));
+            var favorite = Assert.Single(form.FindControl<ContextMenu>("favoriteScriptsMenu").Items.OfType<MenuItem>());
+            Click(favorite);
+            form.FindControl<ContextMenu>("favoriteScriptsMenu").Close();
+            view.RemoveFavorite(7);
+            Assert.Empty(form.FindControl<ContextMenu>("favoriteScriptsMenu").Items);
+            Click(pages[2].PageCloseButton);
+            view.RemoveTab(2);
+            Assert.Equal(2, tabs.ItemCount);
+
+            view.SetActiveTabId(1);
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            var editor = pages[1].ScriptEditor.FindControl<AvaloniaEdit.TextEditor>("textEditor");
+            editor.Select(10, 6);
+            editor.TextArea.Focus();
+            foreach (var (key, physical) in new[] { (Key.F5, PhysicalKey.F5), (Key.F6, PhysicalKey.F6), (Key.F9, PhysicalKey.F9) })
+                mainForm.KeyPress(key, RawInputModifiers.None, physical, null);
+            Assert.Equal(new[] { "favorite 7", "removed 2", "selected ", "selected select", "all", "cursor", "selection" },
+                events);
+
+            view.ExecuteStarted(string.Empty);
+            view.AppendError("Line 2:8: no such table");
+            view.ExecuteCompleted();
+            var log = form.FindControl<Panel>("resultPanel").GetLogicalDescendants().OfType<LogViewControl>().First();
+            var linkClicked = (LogViewControlHyperlinkClickHandler)typeof(LogViewControl)
+                .GetField(nameof(LogViewControl.OnHyperlinkClicked), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(log);
+            linkClicked(log, "Line 2:8:");
+            Assert.Equal((1, 7), (pages[1].ScriptEditor.CursorLineIndex, pages[1].ScriptEditor.CursorColIndex));
+        }
+
+        [AvaloniaFact]
+        public void EditorsMenu_OpensEachEditorAsTabThatCloses()
+        {
+            var (_, mainForm) = TestApp.Start();
+            var roots = mainForm.FindControl<Menu>("mainMenu").Items.OfType<MenuItem>().Select(i => i.Header).ToList();
+            Assert.True(roots.IndexOf("Editors") >= 0 && roots.IndexOf("Editors") < roots.IndexOf("Help"));
+            Assert.Contains(mainForm.FindControl<StackPanel>("toolbarPanel").Children.OfType<Button>(),
+                b => ToolTip.GetTip(b) as string == "CQL Editor");
+            var tabs = mainForm.FindControl<TabControl>("mainTabControl");
+            int before = tabs.ItemCount;
+            Open<ICQLEditorView>(mainForm, "CQL Editor");
+            var udf = Open<IUdfEditorView>(mainForm, "UDF Editor");
+            udf.CQLControl.Value = "create function f";
+            Assert.Equal("create function f", ((Control)udf).FindControl<CqlEditorControl>("cqlEditor").ScriptText);
+            Open<IAggregateEditorView>(mainForm, "Aggregate Editor");
+            Open<IUserTypeEditorView>(mainForm, "User Type Editor");
+            var view = Open<IViewEditorView>(mainForm, "View Editor");
+            Assert.Equal("View Editor", view.Caption);
+            Assert.Equal(before + 5, tabs.ItemCount);
+            mainForm.CloseAllWindow.Click();
+            Assert.Equal(0, tabs.ItemCount);
+        }
+
+        [AvaloniaFact]
+        public void UserTypeEditor_AddsChangesAndRemovesFieldsAndReportsOnlyUserSelection()
+        {
+            var (_, mainForm) = TestApp.Start();
+            var view = Open<IUserTypeEditorView>(mainForm, "User Type Editor");
+            var selected = new List<string>();
+            view.OnSelectedFieldChanged += name => selected.Add(name);
+            view.Fields = new[] { new UserTypeEditorViewField("a", "int") };
+            view.AddField(new UserTypeEditorViewField("b", "text"));
+            view.ChangeField(new UserTypeEditorViewField("c", "blob"), "a");
+            view.SetSelectedField("b");
+            Assert.Empty(selected);
+            var grid = ((Control)view).FindControl<DataGrid>("columnsGrid");
+            Assert.Equal(new[] { "c blob", "b text" }, grid.ItemsSource.Cast<UserTypeEditorViewField>().Select(f => f.Name + " " + f.DataType));
+            grid.SelectedIndex = 0;
+            Assert.Equal(new[] { "c" }, selected);
+            view.RemoveField("c");
+            Assert.Equal("b", Assert.Single(view.Fields).Name);
+            view.ActivePage = UserTypeEditorViewPage.CQL;
+            Assert.Equal(UserTypeEditorViewPage.CQL, view.ActivePage);
+        }
+
+        [AvaloniaFact]
+        public void ViewEditor_DataTabShowsWaitThenDataEditorOrError()
+        {
+            var (_, mainForm) = TestApp.Start();
+            var view = Open<IViewEditorView>(mainForm, "View Editor");
+            var panel = ((Control)view).FindControl<Panel>("dataEditorPanel");
+            int aborts = 0;
+            view.AbortDataLoadingControl.OnClick += _ => aborts++;
+            view.StartLoadData();
+            Click(Assert.IsType<WaitControl>(Assert.Single(panel.Children)).AbortButton);
+            Assert.Equal(1, aborts);
+            view.EndLoadData(string.Empty);
+            Assert.Same(view.DataEditor, Assert.Single(panel.Children));
+            view.EndLoadData("timed out");
+            Assert.Equal("timed out", Assert.IsType<ErrorControl>(Assert.Single(panel.Children)).Message);
         }
     }
 }
