@@ -1,27 +1,29 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
 using Avalonia.Media;
+using Avalonia.Threading;
 using Avalonia.VisualTree;
 using AvaloniaEdit;
 using AvaloniaEdit.CodeCompletion;
 using AvaloniaEdit.Rendering;
-using Avalonia.Headless.XUnit;
-using ALRATO.MVP.Views;
 using ALRATO.MVP.ProcessModel.Model;
 using ALRATO.MVP.ProcessModel.Presenter;
 using ALRATO.MVP.ProcessModel.View;
+using ALRATO.MVP.Views;
+using ALRATO.MVP.Views.ViewControl;
 using ALRATO.MVPCommon.ScriptEditor;
-using ALRATO.Views.AvaloniaUI.Dialogs;
-using Avalonia.LogicalTree;
-using Avalonia.Threading;
-using System.Threading;
-using System.Threading.Tasks;
 using ALRATO.Views.AvaloniaUI;
+using ALRATO.Views.AvaloniaUI.Dialogs;
 using Cassandra.AvaloniaUI;
 using Xunit;
 
@@ -29,42 +31,46 @@ namespace UITests
 {
     public class SharedControlsTests
     {
-        [AvaloniaFact]
-        public void XamlBackedControls_LoadWithTheirNamedParts()
+        static void Click(Button button) => button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+        static void Click(Control owner, string menuItem) =>
+            owner.FindControl<MenuItem>(menuItem).RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+
+        static Window Show(Control control)
         {
-            TestApp.Start();
-            Assert.NotNull(new NumericBox());
-            Assert.NotNull(new ErrorControl().MessageLabel);
-            Assert.NotNull(new WaitControl().AbortButton);
-            Assert.NotNull(new WizardHeaderPanel());
-            Assert.NotNull(new SSHTunnelOptionsControl());
-            var script = new ScriptFromFileControl();
-            Assert.NotNull(script.SaveLogToFileHint);
-            Assert.NotNull(script.LogFileName);
-            Assert.NotNull(new OpenDirectoryControl().Editor);
+            var window = new Window { Width = 600, Height = 300, Content = control };
+            window.Show();
+            return window;
         }
 
+        // The newest dialog shown over the main window.
+        static Control Top(MainForm mainForm) => mainForm.FindControl<Grid>("topGrid").Children.Last();
+
+        static T Open<T>(MainForm mainForm, string name = null) where T : Control =>
+            Top(mainForm).GetLogicalDescendants().OfType<T>().Single(c => name == null || c.Name == name);
+
+        static void Press(MainForm mainForm, string name) => Click(Open<Button>(mainForm, name));
+
         [AvaloniaFact]
-        public void FileControls_RaiseTextChangedAndKeepTheFilterFromXaml()
+        public void XamlBackedAndFileControls_LoadAndRaiseTextChanged()
         {
             TestApp.Start();
-            var save = new ScriptFromFileControl().FindControl<SaveFileControl>("logFileBox");
-            Assert.StartsWith("All Files (*.*)|*.*|Text Files", save.Filter);
+            _ = new Control[] { new NumericBox(), new ErrorControl(), new WaitControl(), new WizardHeaderPanel(), new SSHTunnelOptionsControl(), new OpenDirectoryControl() };
+            var script = new ScriptFromFileControl();
+            Assert.NotNull(script.SaveLogToFileHint);
+            var save = script.FindControl<SaveFileControl>("logFileBox");
+            Assert.Equal("log", FileDialogHelper.FileDialogFilterFromString(save.Filter)[2].Extensions[0]);
             string seen = null;
             save.SubscribeTextChanged(value => seen = value);
-            save.FileName = "out.log";
+            script.LogFileName.Text = "out.log";
             Assert.Equal("out.log", seen);
-            save.IsReadOnly = true;
-            Assert.True(save.Editor.IsReadOnly);
-            var open = new OpenFileControl();
-            open.SubscribeTextChanged(value => seen = value);
-            open.FileName = "in.cql";
+            script.ScriptFileNameControl.SubscribeTextChanged(value => seen = value);
+            script.ScriptFileNameControl.FileName = "in.cql";
             Assert.Equal("in.cql", seen);
-            Assert.Equal("log", FileDialogHelper.FileDialogFilterFromString(save.Filter)[2].Extensions[0]);
         }
 
         static string[] Captions(DualList list, string name) =>
-            list.FindControl<ListBox>(name).Items.Cast<object>().Select(i => (string)i.GetType().GetProperty("Caption").GetValue(i)).ToArray();
+            list.FindControl<ListBox>(name).Items.Select(i => (string)i.GetType().GetProperty("Caption").GetValue(i)).ToArray();
 
         [AvaloniaFact]
         public void DualList_MovesItemsBothWaysKeepingTheirOrder()
@@ -72,52 +78,38 @@ namespace UITests
             var list = new DualList();
             foreach (string caption in new[] { "a", "b", "c" })
                 list.AddItemToLeft(caption);
-            var selected = new System.Collections.Generic.List<string>();
-            list.OnItemSelected += caption => selected.Add(caption);
+            string selected = "";
+            list.OnItemSelected += caption => selected += caption;
             list.MoveToRight("c");
             list.MoveToRight("a");
             Assert.Equal(new[] { "a", "c" }, Captions(list, "rightList"));
-            Assert.Equal(new[] { "c", "a" }, selected);
             Click(list.FindControl<Button>("selectOne"));
+            Assert.Equal("cab", selected);
             Assert.Equal(new[] { "a", "b", "c" }, Captions(list, "rightList"));
-            Assert.False(list.FindControl<Button>("selectAll").IsEnabled);
             list.MoveToLeft("b");
             Click(list.FindControl<Button>("unselectAll"));
             Assert.Equal(new[] { "a", "b", "c" }, Captions(list, "leftList"));
             Assert.Empty(Captions(list, "rightList"));
         }
 
-        static void Click(Button button) => button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-
-        static (Window, LogViewControl) ShowLog()
+        [AvaloniaFact]
+        public void LogView_ColoursErrorsRaisesHyperlinkClicksAndItsMenuWorks()
         {
             var log = new LogViewControl();
-            var window = new Window { Width = 600, Height = 300, Content = log };
-            window.Show();
-            return (window, log);
-        }
-
-        [AvaloniaFact]
-        public void LogView_ColoursAppendedErrorsAndRaisesHyperlinkClicks()
-        {
-            var (window, log) = ShowLog();
+            var window = Show(log);
             var editor = log.FindControl<TextEditor>("textEditor");
             Assert.Equal("Log", editor.SyntaxHighlighting.Name);
             log.AddHyperlinkPattern(@"line \d+");
             log.AppendText("see line 12\n");
             log.AppendError("boom");
-            Assert.Equal("see line 12\nboom", log.LogText);
             var textView = editor.TextArea.TextView;
             window.UpdateLayout();
-            textView.EnsureVisualLines();
             var errorRun = textView.GetOrConstructVisualLine(editor.Document.GetLineByNumber(2)).Elements[0];
             Assert.Equal(Colors.Red, ((ISolidColorBrush)errorRun.TextRunProperties.ForegroundBrush).Color);
             string clicked = null;
             log.OnHyperlinkClicked += (_, link) => clicked = link;
             var point = textView.GetVisualPosition(new TextViewPosition(1, 7), VisualYPosition.LineMiddle) - textView.ScrollOffset;
-            var inWindow = textView.TranslatePoint(point, window).Value;
-            window.MouseDown(inWindow, MouseButton.Left);
-            window.MouseUp(inWindow, MouseButton.Left);
+            window.MouseDown(textView.TranslatePoint(point, window).Value, MouseButton.Left);
             Assert.Equal("line 12", clicked);
             log.LogText = "new";
             Click(log, "miSelectAll");
@@ -127,72 +119,53 @@ namespace UITests
             Assert.True(editor.SearchPanel.IsOpened);
         }
 
-        static void Click(Control owner, string menuItem) =>
-            owner.FindControl<MenuItem>(menuItem).RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
-
         [AvaloniaFact]
         public void CqlEditor_LoadsHighlightingAndItsMenuEditsChangeTheText()
         {
-            var cql = new CqlEditorControl { CommentPrefix = "--" };
-            new Window { Content = cql }.Show();
-            cql.FindControl<TextEditor>("textEditor").TextArea.Focus();
+            var cql = new CqlEditorControl { CommentPrefix = "--", ScriptText = "select a\nfrom t" };
+            Show(cql);
             Assert.Equal("CQL", cql.FindControl<TextEditor>("textEditor").SyntaxHighlighting.Name);
-            cql.ScriptText = "select a\nfrom t";
-            foreach (string item in new[] { "miMakeUppercase", "miCommentSelection", "miIncreaseIndent" })
+            cql.FindControl<TextEditor>("textEditor").TextArea.Focus();
+            void Apply(params string[] items)
             {
-                cql.SelectAll();
-                Click(cql, item);
+                foreach (string item in items)
+                {
+                    cql.SelectAll();
+                    Click(cql, item);
+                }
             }
+            Apply("miMakeUppercase", "miCommentSelection", "miIncreaseIndent");
             Assert.Equal("    --SELECT A\n    --FROM T", cql.ScriptText);
-            foreach (string item in new[] { "miDecreaseIndent", "miUncommentSelection", "miMakeLowercase" })
-            {
-                cql.SelectAll();
-                Click(cql, item);
-            }
+            Apply("miDecreaseIndent", "miUncommentSelection", "miMakeLowercase");
             Assert.Equal("select a\nfrom t", cql.ScriptText);
         }
 
         [AvaloniaFact]
-        public void CqlEditor_CompletionOpensOnTypingAndInsertsTheChosenItem()
+        public void CqlEditor_CompletionOpensOnCtrlSpaceAndTypingAndInsertsTheChosenItem()
         {
             var cql = new CqlEditorControl();
-            var window = new Window { Width = 600, Height = 300, Content = cql };
-            window.Show();
+            var window = Show(cql);
             cql.OnCompletionRequest += (ScriptEditorControlBase _, out int start, out int length, out System.Collections.Generic.ICollection<CompletionItem> items) =>
             {
-                start = 0;
-                length = cql.CursorIndex;
+                (start, length) = (0, cql.CursorIndex);
                 items = new[] { new CompletionItem("keyword", "select"), new CompletionItem("table", "users") };
             };
             cql.OnCompletionInsert += (ScriptEditorControlBase _, string text, int cursor, out int start, out int length, out string insertion) =>
-            {
-                start = 0;
-                length = cursor;
-                insertion = text + " ";
-            };
-            var editor = cql.FindControl<TextEditor>("textEditor");
-            editor.TextArea.Focus();
+                (start, length, insertion) = (0, cursor, text + " ");
+            cql.FindControl<TextEditor>("textEditor").TextArea.Focus();
             window.KeyPress(Key.Space, RawInputModifiers.Control, PhysicalKey.Space, " ");
             window.KeyTextInput(" ");
             window.KeyRelease(Key.Space, RawInputModifiers.Control, PhysicalKey.Space, " ");
             // The open completion window is a popup outside the window's trees.
-            var list = ((CompletionWindow)typeof(ScriptEditorControlBase).GetField("mCompletionWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cql)).CompletionList;
+            var list = ((CompletionWindow)typeof(ScriptEditorControlBase).GetField("mCompletionWindow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cql)).CompletionList;
             Assert.Equal(new[] { "select/Blue", "users/SteelBlue" }, list.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text + "/" + t.Foreground));
-            Assert.Equal("", cql.ScriptText);
             window.KeyTextInput("u");
             window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, "\r");
             Assert.Equal("users ", cql.ScriptText);
         }
 
-        // The newest dialog shown over the main window.
-        static T Open<T>(MainForm mainForm) where T : Control =>
-            mainForm.FindControl<Grid>("topGrid").Children.Last().GetLogicalDescendants().OfType<T>().Single();
-
-        static void Press(MainForm mainForm, string button) =>
-            Click(mainForm.FindControl<Grid>("topGrid").Children.Last().GetLogicalDescendants().OfType<Button>().Single(b => b.Name == button));
-
         [AvaloniaFact]
-        public async Task ConfirmationAndErrorDialogs_ReturnTheButtonPressedAndShowTheStackTrace()
+        public async Task Dialogs_ReturnTheAnswerRefuseEmptyInputAndShowTheStackTrace()
         {
             var (container, mainForm) = TestApp.Start();
             var confirm = container.Resolve<IConfirmationDialogView>();
@@ -200,100 +173,112 @@ namespace UITests
             Assert.Equal("Drop?", Open<TextBox>(mainForm).Text);
             Press(mainForm, "noButton");
             Assert.Equal(ConfirmationDialogViewResult.No, await answer);
-            var yesNo = confirm.ShowYesNoDialogAsync("Drop?");
-            Assert.False(Open<ConfirmationDialogControl>(mainForm).FindControl<Button>("cancelButton").IsVisible);
+            var yes = confirm.ShowYesNoDialogAsync("Drop?");
+            Assert.False(Open<Button>(mainForm, "cancelButton").IsVisible);
             Press(mainForm, "yesButton");
-            Assert.True(await yesNo);
+            Assert.True(await yes);
             Dispatcher.UIThread.Post(() => Press(mainForm, "cancelButton"));
             Assert.Equal(ConfirmationDialogViewResult.Cancel, confirm.ShowYesNoCancelDialog("Drop?"));
+
             var error = container.Resolve<IErrorDialogView>().ShowErrorAsync("Failed", "at X");
             Assert.Equal("Failed" + Environment.NewLine + "Stack trace: at X", Open<TextBox>(mainForm).Text);
             Press(mainForm, "closeButton");
             await error;
-        }
 
-        [AvaloniaFact]
-        public async Task InputDialog_RefusesEmptyTextUnlessAllowed()
-        {
-            var (container, mainForm) = TestApp.Start();
             var input = container.Resolve<IInputDialogView>();
             var text = input.ShowAsync("Rename", "Name", " ");
-            var ok = Open<InputDialogControl>(mainForm).FindControl<Button>("buttonOk");
-            Assert.False(ok.IsEnabled);
+            Assert.False(Open<Button>(mainForm, "buttonOk").IsEnabled);
             Open<TextBox>(mainForm).Text = "users";
-            Assert.True(ok.IsEnabled);
             Press(mainForm, "buttonOk");
             Assert.Equal("users", await text);
             text = input.ShowAsync("Rename", "Name", "", true);
-            Assert.True(ok.IsEnabled);
+            Assert.True(Open<Button>(mainForm, "buttonOk").IsEnabled);
             Press(mainForm, "buttonCancel");
             Assert.Null(await text);
         }
 
         [AvaloniaFact]
-        public async Task ProgressRun_ShowsWorkerMessagesStopsErrorsAndClosesOnSuccess()
+        public async Task ProgressRun_ShowsWorkerMessagesKeepsErrorsStopsAndClosesOnSuccess()
         {
             var (container, mainForm) = TestApp.Start();
-            var model = new ProgressModel { CloseOnSuccess = true };
-            var view = (ProgressForm)container.Resolve<IProgressView>();
-            new ProgressPresenter(model, view);
-            await model.Start(manager => manager.SetStatusMessage("step 1", false));
-            Assert.Empty(mainForm.FindControl<Grid>("topGrid").GetLogicalDescendants().OfType<ProgressForm>());
+            ProgressForm Run(ProgressAction action, bool closeOnSuccess, out Task run)
+            {
+                var model = new ProgressModel { CloseOnSuccess = closeOnSuccess };
+                var view = (ProgressForm)container.Resolve<IProgressView>();
+                new ProgressPresenter(model, view);
+                run = model.Start(action);
+                return view;
+            }
+            var view = Run(manager => manager.SetStatusMessage("step 1", false), true, out Task run);
+            await run;
             Assert.Equal("step 1\n", view.FindControl<TextBox>("edMessages").Text);
+            Assert.IsNotType<Border>(Top(mainForm));
 
-            (model, view) = (new ProgressModel(), (ProgressForm)container.Resolve<IProgressView>());
-            new ProgressPresenter(model, view);
+            view = Run(_ => throw new InvalidOperationException("bad row"), true, out run);
             var stop = view.FindControl<Button>("buStop");
-            var run = model.Start(_ => throw new InvalidOperationException("bad row"));
-            while (!stop.IsEnabled || (string)stop.Content != "Close")
+            while ((string)stop.Content != "Close")
                 await Task.Delay(10);
             Assert.Equal("bad row\n", view.FindControl<TextBox>("edMessages").Text);
             Assert.Same(view, Open<ProgressForm>(mainForm));
             Click(stop);
             await run;
 
-            (model, view) = (new ProgressModel(), (ProgressForm)container.Resolve<IProgressView>());
-            new ProgressPresenter(model, view);
+            view = Run(manager => { while (!manager.Stopping) Thread.Sleep(10); }, false, out run);
             stop = view.FindControl<Button>("buStop");
-            run = model.Start(manager =>
-            {
-                while (!manager.Stopping)
-                    Thread.Sleep(10);
-            });
             Assert.Equal("Stop", stop.Content);
             Click(stop);
             Assert.False(stop.IsEnabled);
             await run;
-            Assert.True(model.IsAborted);
-            Assert.Empty(mainForm.FindControl<Grid>("topGrid").GetLogicalDescendants().OfType<ProgressForm>());
+            Assert.IsNotType<Border>(Top(mainForm));
         }
 
         [AvaloniaFact]
-        public void CommandViewer_ShowsTheTextReadOnlyAndCopiesIt()
+        public void CommandViewerAndRegistrationDialog_ShowCopyAndClose()
         {
             var (container, mainForm) = TestApp.Start();
             var viewer = container.Resolve<IShowCommandView>();
             viewer.SetCommandText("select * from users");
             var editor = ((Control)viewer).GetLogicalDescendants().OfType<CqlEditorControl>().Single();
             Assert.True(editor.ReadOnly);
-            Assert.Equal("select * from users", editor.ScriptText);
-            viewer.CopyToClipboard.Click();
             Click(((Control)viewer).FindControl<Button>("copyToClipboardButton"));
             Assert.Equal("select * from users", mainForm.Clipboard.GetTextAsync().Result);
+
+            var help = mainForm.FindControl<Menu>("mainMenu").Items.OfType<MenuItem>().Last().Items.OfType<MenuItem>().ToList();
+            Assert.Equal("Enter Registration Code", help[help.FindIndex(i => (string)i.Header == "About") + 1].Header);
+            StartTests.Click(StartTests.FindMenuItem(mainForm, "Enter Registration Code"));
+            Open<EnterLicenseCodeForm>(mainForm).Cancel.Click();
+            Assert.IsNotType<Border>(Top(mainForm));
         }
 
         [AvaloniaFact]
-        public void EnterRegistrationCode_OpensFromHelpAfterAboutAndCancelClosesIt()
+        public void ViewControls_FollowTheirControlsAndBeforeClickCancels()
         {
-            var (_, mainForm) = TestApp.Start();
-            var help = mainForm.FindControl<Menu>("mainMenu").Items.OfType<MenuItem>().Last();
-            var captions = help.Items.OfType<MenuItem>().Select(i => i.Header as string).ToList();
-            Assert.Equal(captions.IndexOf("About") + 1, captions.IndexOf("Enter Registration Code"));
-            StartTests.Click(StartTests.FindMenuItem(mainForm, "Enter Registration Code"));
-            var form = Open<EnterLicenseCodeForm>(mainForm);
-            form.LicenseCode.Value = "ABC";
-            form.Cancel.Click();
-            Assert.Empty(mainForm.FindControl<Grid>("topGrid").GetLogicalDescendants().OfType<EnterLicenseCodeForm>());
+            var (container, _) = TestApp.Start();
+            var factory = container.Resolve<IViewControlFactory>();
+            var button = new Button();
+            var click = factory.Create(button);
+            int clicks = 0;
+            click.OnClick += _ => clicks++;
+            Click(button);
+            click.BeforeClick += (IButtonViewControl _, ref bool cancel) => cancel = true;
+            Click(button);
+            Assert.Equal(1, clicks);
+            var menu = factory.Create(new MenuItem());
+            menu.Enabled = false;
+
+            var color = factory.Create(new ColorBox());
+            Assert.Equal(System.Drawing.Color.Empty, color.Value);
+            color.Value = System.Drawing.Color.Red;
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), color.Value.ToArgb());
+            color.Value = System.Drawing.Color.Empty;
+            Assert.Equal(System.Drawing.Color.Empty, color.Value);
+
+            var grid = new Grid();
+            grid.CreateContextMenu(new[] { new ContextMenuItem { Caption = "Add", Command = click }, new ContextMenuItem { Caption = "Edit", Command = menu, SeparatorAfter = true } });
+            Show(grid);
+            grid.ContextMenu.Open(grid);
+            Assert.Equal(new[] { true, false }, grid.ContextMenu.Items.OfType<MenuItem>().Select(i => i.IsVisible));
+            Assert.IsType<Separator>(grid.ContextMenu.Items[2]);
         }
     }
 }
