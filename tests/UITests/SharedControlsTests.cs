@@ -55,7 +55,7 @@ namespace UITests
         public void XamlBackedAndFileControls_LoadAndRaiseTextChanged()
         {
             TestApp.Start();
-            _ = new Control[] { new NumericBox(), new ErrorControl(), new WaitControl(), new WizardHeaderPanel(), new SSHTunnelOptionsControl(), new OpenDirectoryControl() };
+            _ = new Control[] { new NumericBox(), new ErrorControl(), new WaitControl(), new WizardHeaderPanel(), new SSHTunnelOptionsControl(), new OpenDirectoryControl(), new ConfirmationDialogForm(), new ErrorDialogForm() };
             var script = new ScriptFromFileControl();
             Assert.NotNull(script.SaveLogToFileHint);
             var save = script.FindControl<SaveFileControl>("logFileBox");
@@ -184,6 +184,9 @@ namespace UITests
             Assert.Equal("Failed" + Environment.NewLine + "Stack trace: at X", Open<TextBox>(mainForm).Text);
             Press(mainForm, "closeButton");
             await error;
+            var info = container.Resolve<IInformationDialogView>().ShowMessageAsync("Done");
+            Press(mainForm, "bOk");
+            await info;
 
             var input = container.Resolve<IInputDialogView>();
             var text = input.ShowAsync("Rename", "Name", " ");
