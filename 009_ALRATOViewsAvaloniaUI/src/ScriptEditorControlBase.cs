@@ -264,14 +264,10 @@ namespace ALRATO.Views.AvaloniaUI
 			if(keyGesture != null)
 				this.KeyBindings.Add(new KeyBinding() { Command = command, Gesture = keyGesture });
 
-			// The items are copied into a new list and assigned back, because the menu's item
-			// collection is replaced as a whole rather than changed in place.
-			var items = mEditorContextMenu.Items.Cast<object>().Select(item => item).ToList();
-			mEditorContextMenu.Items.Clear();
+			// The items are inserted in place, so the menu can take any number of them.
 			if (addSeparator)
-				items.Insert(0, new Separator() { Classes = { "menu" } });
-			items.Insert(0, menuItem);
-			mEditorContextMenu.ItemsSource = items;
+				mEditorContextMenu.Items.Insert(0, new Separator() { Classes = { "menu" } });
+			mEditorContextMenu.Items.Insert(0, menuItem);
 		}
 
 		#region ContextMenuEvents
@@ -530,7 +526,8 @@ namespace ALRATO.Views.AvaloniaUI
 
 		private void ShowCompletionWindow()
 		{
-			if (ReadOnly || (mCompletionWindow != null))
+			// With no host listening there are no items, as when it hands back none.
+			if (ReadOnly || (mCompletionWindow != null) || (OnCompletionRequest == null))
 				return;
 
 			int startOffset;

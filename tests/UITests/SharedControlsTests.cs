@@ -137,6 +137,11 @@ namespace UITests
             Apply("miMakeUppercase", "miCommentSelection", "miIncreaseIndent");
             Assert.Equal("    --SELECT A\n    --FROM T", cql.ScriptText);
             Apply("miDecreaseIndent", "miUncommentSelection", "miMakeLowercase");
+            cql.AddCustomMenuItem("Save", new SimpleCommand(() => { }), null, null, true);
+            cql.AddCustomMenuItem("Run", new SimpleCommand(() => { }), new KeyGesture(Key.F5));
+            var items = cql.FindControl<ContextMenu>("editorContextMenu").Items;
+            Assert.Equal(new object[] { "Run", "Save" }, items.OfType<MenuItem>().Take(2).Select(i => i.Header));
+            Assert.IsType<Separator>(items[2]);
             Assert.Equal("select a\nfrom t", cql.ScriptText);
         }
 
@@ -145,6 +150,9 @@ namespace UITests
         {
             var cql = new CqlEditorControl();
             var window = Show(cql);
+            cql.FindControl<TextEditor>("textEditor").TextArea.Focus();
+            window.KeyTextInput("s");
+            cql.ScriptText = "";
             cql.OnCompletionRequest += (ScriptEditorControlBase _, out int start, out int length, out System.Collections.Generic.ICollection<CompletionItem> items) =>
             {
                 (start, length) = (0, cql.CursorIndex);
@@ -152,7 +160,6 @@ namespace UITests
             };
             cql.OnCompletionInsert += (ScriptEditorControlBase _, string text, int cursor, out int start, out int length, out string insertion) =>
                 (start, length, insertion) = (0, cursor, text + " ");
-            cql.FindControl<TextEditor>("textEditor").TextArea.Focus();
             window.KeyPress(Key.Space, RawInputModifiers.Control, PhysicalKey.Space, " ");
             window.KeyTextInput(" ");
             window.KeyRelease(Key.Space, RawInputModifiers.Control, PhysicalKey.Space, " ");
