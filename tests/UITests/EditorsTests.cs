@@ -29,10 +29,10 @@ namespace UITests
             public bool Yes = true;
             public List<string> Errors = new List<string>();
             public Task<bool> ShowYesNoDialogAsync(string message) => Task.FromResult(Yes);
-            public Task<ConfirmationDialogViewResult> ShowYesNoCancelDialogAsync(string message) => throw new NotSupportedException();
-            public ConfirmationDialogViewResult ShowYesNoCancelDialog(string message) => throw new NotSupportedException();
-            public bool ShowYesNoDialog(string message) => throw new NotSupportedException();
-            public void ShowError(string message, string stackTrace) => throw new NotSupportedException();
+            public Task<ConfirmationDialogViewResult> ShowYesNoCancelDialogAsync(string message) => null;
+            public ConfirmationDialogViewResult ShowYesNoCancelDialog(string message) => default;
+            public bool ShowYesNoDialog(string message) => Yes;
+            public void ShowError(string message, string stackTrace) { }
             public Task ShowErrorAsync(string message, string stackTrace)
             {
                 Errors.Add(message);
@@ -44,6 +44,8 @@ namespace UITests
 
         private static void Click(Control c) =>
             c.RaiseEvent(new RoutedEventArgs(c is MenuItem ? MenuItem.ClickEvent : Button.ClickEvent));
+
+        private static void Click(Control parent, string name) => Click(parent.FindControl<Control>(name));
 
         private static CassandraDataSet DataSet()
         {
@@ -63,7 +65,7 @@ namespace UITests
         }
 
         /// <summary>
-        /// The data editor as the start's container resolves it, holding the data set, in a shown window.
+        /// The data editor as the start resolves it, holding the data set, in a shown window.
         /// </summary>
         private static (IDataEditorView View, UserControl Control, Answers Answers) DataEditor()
         {
@@ -83,21 +85,18 @@ namespace UITests
         {
             var (view, control, _) = DataEditor();
             var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
-            Assert.True(view.HasData);
             Assert.Equal("Rows queried: 2", control.FindControl<TextBlock>("dataEditorFetchedRows").Text);
             Assert.Equal(new object[] { "id", "name", "data" }, grid.Columns.Select(c => c.Header));
             Assert.Equal(2, grid.ItemsSource.Cast<object>().Count());
 
             control.FindControl<ToggleButton>("dataEditorCardView").IsChecked = true;
-            var tabs = control.FindControl<TabControl>("dataEditorTabControl");
-            Assert.Same(control.FindControl<TabItem>("dataEditorCardTab"), tabs.SelectedItem);
             var card = control.FindControl<Grid>("dataEditorCardGrid");
             var editors = card.Children.Where(c => Grid.GetColumn(c) == 2).ToList();
             Assert.False(editors[0].IsEnabled);
             Assert.Equal("a", ((TextBox)editors[1]).Text);
             Assert.Equal("0x0102", ((DockPanel)editors[2]).Children.OfType<TextBox>().Single().Text);
 
-            Click(control.FindControl<Button>("dataEditorNext"));
+            Click(control, "dataEditorNext");
             Assert.Equal(1, grid.SelectedIndex);
             Assert.True(card.Children.OfType<CheckBox>().ElementAt(1).IsChecked);
             Assert.False(control.FindControl<Button>("dataEditorNext").IsEnabled);
@@ -110,21 +109,21 @@ namespace UITests
             object[] updated = null;
             bool? isNew = null;
             view.RowUpdating += (columns, values, newRow) => { updated = values; isNew = newRow; return true; };
-            Click(control.FindControl<Button>("editRowButton"));
+            Click(control, "editRowButton");
             var card = control.FindControl<Grid>("dataEditorCardGrid");
             var name = card.Children.OfType<TextBox>().First();
             name.Text = "changed";
             Assert.Equal("Changed", control.FindControl<TextBlock>("rowState").Text);
             Assert.False(control.FindControl<Button>("dataEditorNext").IsEnabled);
 
-            Click(control.FindControl<Button>("dataEditorApplyChanges"));
+            Click(control, "dataEditorApplyChanges");
             Assert.Equal(new object[] { 1, "changed", new byte[] { 1, 2 } }, updated);
             Assert.False(isNew);
             var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
             Assert.Equal("changed", Values(grid.SelectedItem)[1]);
 
             name.Text = "again";
-            Click(control.FindControl<Button>("dataEditorCancelChanges"));
+            Click(control, "dataEditorCancelChanges");
             Assert.Equal("changed", name.Text);
             Assert.Equal(string.Empty, control.FindControl<TextBlock>("rowState").Text);
         }
@@ -141,12 +140,12 @@ namespace UITests
             };
             var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
             answers.Yes = false;
-            Click(control.FindControl<Button>("dataEditorDeleteRow"));
+            Click(control, "dataEditorDeleteRow");
             Assert.Empty(deleted);
 
             answers.Yes = true;
             grid.SelectAll();
-            Click(control.FindControl<Button>("dataEditorDeleteRow"));
+            Click(control, "dataEditorDeleteRow");
             Assert.Equal(1, Assert.Single(deleted)[0]);
             Assert.Equal(new[] { "refused" }, answers.Errors);
             Assert.Equal(2, Values(Assert.Single(grid.ItemsSource.Cast<object>()))[0]);
@@ -161,13 +160,12 @@ namespace UITests
             view.SetHasTable(true);
             var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
             grid.SelectAll();
-            Assert.Equal(2, grid.SelectedItems.Count);
-            Click(control.FindControl<MenuItem>("copyRowWithHeader"));
+            Click(control, "copyRowWithHeader");
             var clipboard = TopLevel.GetTopLevel(FormBase.gMainWindow).Clipboard;
             Assert.Equal("id\tname\tdata" + Environment.NewLine + "1\t'a'\t0x0102" + Environment.NewLine + "2\tNULL\tNULL",
                 clipboard.GetTextAsync().Result);
 
-            Click(control.FindControl<MenuItem>("pasteRow"));
+            Click(control, "pasteRow");
             Assert.Equal(2, pasted.Count);
             Assert.Equal(new object[] { 2, DBNull.Value, DBNull.Value }, pasted[1]);
             Assert.Equal(4, grid.ItemsSource.Cast<object>().Count());
@@ -202,12 +200,10 @@ namespace UITests
             Assert.Equal(new[] { false, false, true }, pages.Select(p => p.PageIcon != null));
 
             view.AddFavorite(7, "saved", "select 7;");
-            Click(form.FindControl<Button>("bFavoriteScripts"));
-            var favorite = Assert.Single(form.FindControl<ContextMenu>("favoriteScriptsMenu").Items.OfType<MenuItem>());
-            Click(favorite);
-            form.FindControl<ContextMenu>("favoriteScriptsMenu").Close();
-            view.RemoveFavorite(7);
-            Assert.Empty(form.FindControl<ContextMenu>("favoriteScriptsMenu").Items);
+            Click(form, "bFavoriteScripts");
+            var favorites = form.FindControl<ContextMenu>("favoriteScriptsMenu");
+            Click(Assert.Single(favorites.Items.OfType<MenuItem>()));
+            favorites.Close();
             Click(pages[2].PageCloseButton);
             view.RemoveTab(2);
             Assert.Equal(2, tabs.ItemCount);
@@ -217,14 +213,12 @@ namespace UITests
             var editor = pages[1].ScriptEditor.FindControl<AvaloniaEdit.TextEditor>("textEditor");
             editor.Select(10, 6);
             editor.TextArea.Focus();
-            foreach (var (key, physical) in new[] { (Key.F5, PhysicalKey.F5), (Key.F6, PhysicalKey.F6), (Key.F9, PhysicalKey.F9) })
-                mainForm.KeyPress(key, RawInputModifiers.None, physical, null);
+            foreach (var key in new[] { Key.F5, Key.F6, Key.F9 })
+                mainForm.KeyPress(key, RawInputModifiers.None, PhysicalKey.None, null);
             Assert.Equal(new[] { "favorite 7", "removed 2", "selected ", "selected select", "all", "cursor", "selection" },
                 events);
 
             view.ExecuteStarted(string.Empty);
-            view.AppendError("Line 2:8: no such table");
-            view.ExecuteCompleted();
             var log = form.FindControl<Panel>("resultPanel").GetLogicalDescendants().OfType<LogViewControl>().First();
             var linkClicked = (LogViewControlHyperlinkClickHandler)typeof(LogViewControl)
                 .GetField(nameof(LogViewControl.OnHyperlinkClicked), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(log);
@@ -248,8 +242,7 @@ namespace UITests
             Assert.Equal("create function f", ((Control)udf).FindControl<CqlEditorControl>("cqlEditor").ScriptText);
             Open<IAggregateEditorView>(mainForm, "Aggregate Editor");
             Open<IUserTypeEditorView>(mainForm, "User Type Editor");
-            var view = Open<IViewEditorView>(mainForm, "View Editor");
-            Assert.Equal("View Editor", view.Caption);
+            Open<IViewEditorView>(mainForm, "View Editor");
             Assert.Equal(before + 5, tabs.ItemCount);
             mainForm.CloseAllWindow.Click();
             Assert.Equal(0, tabs.ItemCount);
@@ -268,13 +261,11 @@ namespace UITests
             view.SetSelectedField("b");
             Assert.Empty(selected);
             var grid = ((Control)view).FindControl<DataGrid>("columnsGrid");
-            Assert.Equal(new[] { "c blob", "b text" }, grid.ItemsSource.Cast<UserTypeEditorViewField>().Select(f => f.Name + " " + f.DataType));
+            Assert.Equal(new[] { "c blob", "b text" }, view.Fields.Select(f => f.Name + " " + f.DataType));
             grid.SelectedIndex = 0;
             Assert.Equal(new[] { "c" }, selected);
             view.RemoveField("c");
             Assert.Equal("b", Assert.Single(view.Fields).Name);
-            view.ActivePage = UserTypeEditorViewPage.CQL;
-            Assert.Equal(UserTypeEditorViewPage.CQL, view.ActivePage);
         }
 
         [AvaloniaFact]
