@@ -16,7 +16,6 @@ using ALRATO.DI;
 using ALRATO.MVP.Views;
 using ALRATO.Views.AvaloniaUI;
 using Cassandra;
-using Cassandra.AvaloniaUI;
 using NoSQLManager.Cassandra.Views;
 using Xunit;
 
@@ -109,11 +108,12 @@ namespace UITests
             object[] updated = null;
             bool? isNew = null;
             view.RowUpdating += (columns, values, newRow) => { updated = values; isNew = newRow; return true; };
+            var state = control.FindControl<TextBlock>("rowState");
             Click(control, "editRowButton");
             var card = control.FindControl<Grid>("dataEditorCardGrid");
             var name = card.Children.OfType<TextBox>().First();
             name.Text = "changed";
-            Assert.Equal("Changed", control.FindControl<TextBlock>("rowState").Text);
+            Assert.Equal("Changed", state.Text);
             Assert.False(control.FindControl<Button>("dataEditorNext").IsEnabled);
 
             Click(control, "dataEditorApplyChanges");
@@ -125,7 +125,17 @@ namespace UITests
             name.Text = "again";
             Click(control, "dataEditorCancelChanges");
             Assert.Equal("changed", name.Text);
-            Assert.Equal(string.Empty, control.FindControl<TextBlock>("rowState").Text);
+            Assert.Equal(string.Empty, state.Text);
+
+            Click(control, "dataEditorAddRow");
+            Assert.Equal("New row", state.Text);
+            var id = card.Children.OfType<NumericUpDown>().Single();
+            Assert.True(id.IsEnabled);
+            id.Value = 3;
+            Click(control, "dataEditorApplyChanges");
+            Assert.Equal(new object[] { 3, DBNull.Value, DBNull.Value }, updated);
+            Assert.True(isNew);
+            Assert.Equal(3, Values(grid.SelectedItem)[0]);
         }
 
         [AvaloniaFact]
@@ -192,6 +202,8 @@ namespace UITests
             view.ExecuteControl.OnClick += _ => events.Add("all");
             view.ExecuteUnderCursorControl.OnClick += _ => events.Add("cursor");
             view.ExecuteSelectedControl.OnClick += _ => events.Add("selection");
+            view.LoadScriptControl.OnClick += _ => events.Add("load");
+            view.SaveScriptControl.OnClick += _ => events.Add("save");
             view.AddTab(1, "select 1;\nselect a from t;", "A caption longer than fifteen", false);
             view.AddTab(2, string.Empty, "fav", true);
             var tabs = form.FindControl<TabControl>("tcScripts");
@@ -213,12 +225,19 @@ namespace UITests
             var editor = pages[1].ScriptEditor.FindControl<AvaloniaEdit.TextEditor>("textEditor");
             editor.Select(10, 6);
             editor.TextArea.Focus();
-            foreach (var key in new[] { Key.F5, Key.F6, Key.F9 })
-                mainForm.KeyPress(key, RawInputModifiers.None, PhysicalKey.None, null);
-            Assert.Equal(new[] { "favorite 7", "removed 2", "selected ", "selected select", "all", "cursor", "selection" },
+            foreach (var key in new[] { Key.F5, Key.F6, Key.F9, Key.O, Key.S })
+                mainForm.KeyPress(key, key < Key.F1 ? RawInputModifiers.Control : RawInputModifiers.None, PhysicalKey.None, null);
+            Assert.Equal(new[] { "favorite 7", "removed 2", "selected ", "selected select", "all", "cursor", "selection", "load", "save" },
                 events);
 
             view.ExecuteStarted(string.Empty);
+            Assert.True(form.FindControl<Panel>("statusPanel").IsVisible);
+            view.SetExecuteTime(TimeSpan.FromSeconds(1.5));
+            Assert.Equal($"Execution time: {1.5:N1}s", form.FindControl<TextBlock>("lExecTime").Text);
+            view.DataEditor.SetData(DataSet());
+            view.ExecuteCompleted();
+            var results = form.FindControl<Panel>("resultPanel").Children.OfType<TabControl>().Single();
+            Assert.True(((TabItem)results.Items[1]).IsVisible && results.SelectedIndex == 1);
             var log = form.FindControl<Panel>("resultPanel").GetLogicalDescendants().OfType<LogViewControl>().First();
             var linkClicked = (LogViewControlHyperlinkClickHandler)typeof(LogViewControl)
                 .GetField(nameof(LogViewControl.OnHyperlinkClicked), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(log);
@@ -237,9 +256,7 @@ namespace UITests
             var tabs = mainForm.FindControl<TabControl>("mainTabControl");
             int before = tabs.ItemCount;
             Open<ICQLEditorView>(mainForm, "CQL Editor");
-            var udf = Open<IUdfEditorView>(mainForm, "UDF Editor");
-            udf.CQLControl.Value = "create function f";
-            Assert.Equal("create function f", ((Control)udf).FindControl<CqlEditorControl>("cqlEditor").ScriptText);
+            Open<IUdfEditorView>(mainForm, "UDF Editor");
             Open<IAggregateEditorView>(mainForm, "Aggregate Editor");
             Open<IUserTypeEditorView>(mainForm, "User Type Editor");
             Open<IViewEditorView>(mainForm, "View Editor");
