@@ -11,8 +11,10 @@ namespace ALRATO.Views.AvaloniaUI
 	using AvaloniaEdit.Rendering;
 	using Avalonia;
 	using Avalonia.Controls;
+	using Avalonia.Controls.Templates;
 	using Avalonia.Input;
 	using Avalonia.Interactivity;
+	using Avalonia.Layout;
 	using Avalonia.Markup.Xaml;
 	using Avalonia.Media;
 	using Avalonia.Media.Imaging;
@@ -262,14 +264,10 @@ namespace ALRATO.Views.AvaloniaUI
 			if(keyGesture != null)
 				this.KeyBindings.Add(new KeyBinding() { Command = command, Gesture = keyGesture });
 
-			// The items are copied into a new list and assigned back, because the menu's item
-			// collection is replaced as a whole rather than changed in place.
-			var items = mEditorContextMenu.Items.Cast<object>().Select(item => item).ToList();
-			mEditorContextMenu.Items.Clear();
+			// The items are inserted in place, so the menu can take any number of them.
 			if (addSeparator)
-				items.Insert(0, new Separator() { Classes = { "menu" } });
-			items.Insert(0, menuItem);
-			mEditorContextMenu.ItemsSource = items;
+				mEditorContextMenu.Items.Insert(0, new Separator() { Classes = { "menu" } });
+			mEditorContextMenu.Items.Insert(0, menuItem);
 		}
 
 		#region ContextMenuEvents
@@ -528,7 +526,8 @@ namespace ALRATO.Views.AvaloniaUI
 
 		private void ShowCompletionWindow()
 		{
-			if (ReadOnly || (mCompletionWindow != null))
+			// With no host listening there are no items, as when it hands back none.
+			if (ReadOnly || (mCompletionWindow != null) || (OnCompletionRequest == null))
 				return;
 
 			int startOffset;
@@ -546,6 +545,14 @@ namespace ALRATO.Views.AvaloniaUI
 			mCompletionWindow.Width = 300;
 			mCompletionWindow.CompletionList.IsFiltering = true;
 			mCompletionWindow.Closed += CompletionWindow_Closed;
+			// Each entry shows its kind's image and its text in its kind's colour.
+			mCompletionWindow.CompletionList.DataTemplates.Add(new FuncDataTemplate<CompletionData>((data, _) =>
+			{
+				var text = new TextBlock() { Text = data.Text, VerticalAlignment = VerticalAlignment.Center };
+				if (data.ForeColor != null)
+					text.Foreground = data.ForeColor;
+				return new StackPanel() { Orientation = Orientation.Horizontal, Children = { new Image() { Source = data.Image, Width = 16, Height = 16, Margin = new Thickness(0, 0, 4, 0) }, text } };
+			}));
 
 			mCompletionWindow.StartOffset = startOffset;
 			var data = mCompletionWindow.CompletionList.CompletionData;
