@@ -50,7 +50,7 @@ namespace Cassandra.AvaloniaUI
                 SecureConnectBundleEditor = this.FindControlEx<OpenFileControl>("bundleFileNameBox");
 
                 mHostListEditor = this.FindControlEx<ListBox>("hostsEditor");
-                mHostListEditor.Items = mHostList;
+                mHostListEditor.ItemsSource = mHostList;
 
                 PortEditor = this.FindControlEx<NumericBox>("portEditor");
                 PortEditor.SubscribeTextChanged(value => DoChanged());

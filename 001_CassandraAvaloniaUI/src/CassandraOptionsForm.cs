@@ -41,8 +41,8 @@ namespace Cassandra.AvaloniaUI
             // The side list drives the tab control by position, so the list items and the tab
             // items must stay in the same order. Adding or reordering a page in one without the
             // other shows the wrong page.
-            mTreeList.GetPropertyChangedObservable(SelectingItemsControl.SelectedIndexProperty).Subscribe(value =>
-                mTabControl.SelectedIndex = (int)value.NewValue);
+            mTreeList.GetPropertyChangedObservable(SelectingItemsControl.SelectedIndexProperty).Subscribe(
+                new Avalonia.Reactive.AnonymousObserver<AvaloniaPropertyChangedEventArgs>(value => mTabControl.SelectedIndex = (int)value.NewValue));
 
             ConfirmExit = viewControlFactory.Create(this.FindControlEx<CheckBox>("confirmExit"));
             ShowStartPageAtStartup = viewControlFactory.Create(this.FindControlEx<CheckBox>("showStartPageAtStartup"));
@@ -79,10 +79,11 @@ namespace Cassandra.AvaloniaUI
             // order.
             mTreeList.SelectedIndex = page switch
                                       {
+                                          OptionsViewPage.Preferences => 0,
+                                          OptionsViewPage.VisualOptions => 2,
                                           OptionsViewPage.CQLEditor => 3,
-                                          OptionsViewPage.DBExplorer => 5,
-                                          OptionsViewPage.TableEditor => 0,
-                                          OptionsViewPage.VisualOptions => 0,
+                                          OptionsViewPage.DBExplorer => 4,
+                                          OptionsViewPage.TableEditor => 5,
                                           _ => throw new ArgumentOutOfRangeException(nameof(page)),
                                       };
         }

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
-using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 
@@ -20,7 +19,7 @@ namespace Cassandra.AvaloniaUI
     [System.Reflection.Obfuscation(Exclude = true, ApplyToMembers = true)]
     internal class CreateKeyspaceDataModel
     {
-        internal System.Collections.ObjectModel.ObservableCollection<CreateKeyspaceDataCenter> DataCenters { get; } = new System.Collections.ObjectModel.ObservableCollection<CreateKeyspaceDataCenter>();
+        public System.Collections.ObjectModel.ObservableCollection<CreateKeyspaceDataCenter> DataCenters { get; } = new System.Collections.ObjectModel.ObservableCollection<CreateKeyspaceDataCenter>();
     }
 
     [System.Reflection.Obfuscation(Exclude = true, ApplyToMembers = true)]
@@ -219,7 +218,7 @@ namespace Cassandra.AvaloniaUI
             this.mDataCentersGrid.BeginEdit();
             // This runs after selecting the new row, so Edit and Delete become enabled.
             EnableButtons();
-            this.DataCentersChanged();
+            this.DataCentersChanged?.Invoke();
         }
 
         private void EditDataCenter_Click(object sender, RoutedEventArgs e)
@@ -234,7 +233,7 @@ namespace Cassandra.AvaloniaUI
             // list is unchanged.
             this.mDataModel.DataCenters.Remove(this.mDataCentersGrid.SelectedItem as CreateKeyspaceDataCenter);
             EnableButtons();
-            this.DataCentersChanged();
+            this.DataCentersChanged?.Invoke();
         }
 
         private void UseSimpleStrategy_ValueChanged(IEditViewControl<bool> control)

@@ -1,5 +1,5 @@
 using NoSQLManager.Cassandra.Views;
-using ALRATO.DIContainer;
+using ALRATO.DI;
 using ALRATO.MVP.Views;
 using ALRATO.MVP.Views.ViewControl;
 using ALRATO.Views.AvaloniaUI;

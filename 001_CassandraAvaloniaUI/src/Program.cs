@@ -5,6 +5,7 @@ using ALRATO.MVP.Views;
 using ALRATO.MVP.Views.WindowManager;
 using ALRATO.MVPCommon.Workarea;
 using ALRATO.Views.AvaloniaUI;
+using NoSQLManager.Cassandra.Views;
 
 namespace Cassandra.AvaloniaUI
 {
@@ -31,12 +32,28 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IViewControlFactory, ViewControlFactory>();
             container.RegisterType<IStartPageView, StartPageForm>();
             container.RegisterType<IAboutView, AboutForm>();
+            container.RegisterType<IRegisterServerView, RegisterServerForm>();
+            container.RegisterType<ICassandraOptionsView, CassandraOptionsForm>();
+            container.RegisterType<ICreateKeyspaceView, CreateKeyspaceForm>();
+            container.RegisterType<ICreateColumnView, CreateColumnForm>();
+            container.RegisterType<ICreateUserView, CreateUserForm>();
+            container.RegisterType<ICreateTriggerView, CreateTriggerForm>();
+            container.RegisterType<IUserTypeColumnView, UserTypeColumnForm>();
             return container;
         }
 
         public static MenuCommandList CreateMainMenu()
         {
             return new MenuCommandList(
+                new MenuCommandGroup("Server",
+                    new ScreenMenuCommand("Register Server", c => c.Resolve<IRegisterServerView>(), true),
+                    new ScreenMenuCommand("Options", c => c.Resolve<ICassandraOptionsView>())),
+                new MenuCommandGroup("Schema",
+                    new ScreenMenuCommand("Create Keyspace", c => c.Resolve<ICreateKeyspaceView>()),
+                    new ScreenMenuCommand("Create Column", c => c.Resolve<ICreateColumnView>()),
+                    new ScreenMenuCommand("Create User", c => c.Resolve<ICreateUserView>()),
+                    new ScreenMenuCommand("Create Trigger", c => c.Resolve<ICreateTriggerView>()),
+                    new ScreenMenuCommand("User Type Column", c => c.Resolve<IUserTypeColumnView>())),
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
                     new ScreenMenuCommand("About", c => c.Resolve<IAboutView>())));

@@ -75,7 +75,8 @@ namespace Cassandra.AvaloniaUI
             // assigned a few lines below, so no selection change may happen between here and that
             // assignment.
             this.mTreeList.GetPropertyChangedObservable(ListBox.SelectedIndexProperty)
-                .Subscribe(value => this.mTabControl.SelectedIndex = (int)value.NewValue);
+                .Subscribe(new Avalonia.Reactive.AnonymousObserver<AvaloniaPropertyChangedEventArgs>(
+                    value => this.mTabControl.SelectedIndex = (int)value.NewValue));
 
             // Must be assigned before any selection change reaches the subscription above.
             this.mTabControl = this.FindControlEx<TabControl>("tabControl");

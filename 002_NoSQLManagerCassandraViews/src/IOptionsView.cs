@@ -9,6 +9,8 @@ namespace NoSQLManager.Cassandra.Views
 		CQLEditor,
 		TableEditor,
 		Preferences,
-		DataView
+		DataView,
+		DBExplorer,
+		VisualOptions
 	}
 }
