@@ -1,10 +1,12 @@
 using System;
 using Avalonia;
 using ALRATO.DI;
+using ALRATO.MVP.ProcessModel.View;
 using ALRATO.MVP.Views;
 using ALRATO.MVP.Views.WindowManager;
 using ALRATO.MVPCommon.Workarea;
 using ALRATO.Views.AvaloniaUI;
+using ALRATO.Views.AvaloniaUI.Dialogs;
 using NoSQLManager.Cassandra.Views;
 
 namespace Cassandra.AvaloniaUI
@@ -36,9 +38,18 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<ICassandraOptionsView, CassandraOptionsForm>();
             container.RegisterType<ICreateKeyspaceView, CreateKeyspaceForm>();
             container.RegisterType<ICreateColumnView, CreateColumnForm>();
+            container.RegisterType<ICreateIndexView, CreateIndexForm>();
             container.RegisterType<ICreateUserView, CreateUserForm>();
+            container.RegisterType<ICreateRoleView, CreateRoleForm>();
             container.RegisterType<ICreateTriggerView, CreateTriggerForm>();
             container.RegisterType<IUserTypeColumnView, UserTypeColumnForm>();
+            container.RegisterType<IConfirmationDialogView, ConfirmationDialogControl>();
+            container.RegisterType<IErrorDialogView, ErrorDialogControl>();
+            container.RegisterType<IInformationDialogView, InformationDialogControl>();
+            container.RegisterType<IInputDialogView, InputDialogControl>();
+            container.RegisterType<IShowCommandView, ShowCqlCommandForm>();
+            container.RegisterType<IProgressView, ProgressForm>();
+            container.RegisterType<IEnterLicenseCodeView, EnterLicenseCodeForm>();
             return container;
         }
 
@@ -51,12 +62,15 @@ namespace Cassandra.AvaloniaUI
                 new MenuCommandGroup("Schema",
                     new ScreenMenuCommand("Create Keyspace", c => c.Resolve<ICreateKeyspaceView>()),
                     new ScreenMenuCommand("Create Column", c => c.Resolve<ICreateColumnView>()),
+                    new ScreenMenuCommand("Create Index", c => c.Resolve<ICreateIndexView>()),
                     new ScreenMenuCommand("Create User", c => c.Resolve<ICreateUserView>()),
+                    new ScreenMenuCommand("Create Role", c => c.Resolve<ICreateRoleView>()),
                     new ScreenMenuCommand("Create Trigger", c => c.Resolve<ICreateTriggerView>()),
                     new ScreenMenuCommand("User Type Column", c => c.Resolve<IUserTypeColumnView>())),
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
-                    new ScreenMenuCommand("About", c => c.Resolve<IAboutView>())));
+                    new ScreenMenuCommand("About", c => c.Resolve<IAboutView>()),
+                    new ScreenMenuCommand("Enter Registration Code", c => c.Resolve<IEnterLicenseCodeView>())));
         }
 
         /// <summary>
