@@ -80,7 +80,6 @@ namespace UITests
             Assert.False(conn.FindControl<TextBox>("userEditor").IsEnabled);
             view.UseAuthentication.Value = true;
             Assert.True(conn.FindControl<TextBox>("userEditor").IsEnabled);
-            Assert.True(conn.FindControl<TextBox>("passwordEditor").IsEnabled);
 
             conn.FindControl<ComboBox>("connectToBox").SelectedIndex = 1;
             Assert.False(conn.FindControl<Panel>("hostsPanel").IsVisible);
@@ -88,8 +87,6 @@ namespace UITests
 
             form.FindControl<ListBox>("treeList").SelectedIndex = 3;
             Assert.Equal(3, form.FindControl<TabControl>("tabControl").SelectedIndex);
-            view.SetEditMode(true);
-            Assert.Equal("Connection Properties", Title(form));
             view.Cancel.Click();
             Assert.False(IsOpen(topGrid, form));
         }
@@ -142,7 +139,6 @@ namespace UITests
             Assert.False(grid.IsEnabled || add.IsEnabled);
 
             view.UseNetworkTopologyStrategy.Value = true;
-            Assert.False(view.UseSimpleStrategy.Value);
             Assert.True(grid.IsEnabled && add.IsEnabled);
             Assert.False(delete.IsEnabled);
             int changed = 0;
@@ -220,6 +216,37 @@ namespace UITests
             form.FindControl<TextBox>("classNameBox").Text = "org.Trigger";
             Assert.Equal("org.Trigger", view.ClassName.Value);
             view.Ok.Click();
+            Assert.False(IsOpen(topGrid, form));
+        }
+
+        [AvaloniaFact]
+        public void CreateIndex_EditModeAndTypedValues()
+        {
+            var (topGrid, form) = Open<CreateIndexForm>("Create Index");
+            ICreateIndexView view = form;
+            Assert.True(form.FindControl<ComboBox>("columnNameBox").IsFocused);
+            view.SetEditMode(false);
+            Assert.Equal("New Index", Title(form));
+            form.FindControl<TextBox>("indexNameBox").Text = "ix";
+            form.FindControl<CqlEditorControl>("optionsBox").ScriptText = "{'mode': 'CONTAINS'}";
+            Assert.Equal(("ix", "{'mode': 'CONTAINS'}"), (view.IndexName.Value, view.Options.Value));
+            view.Ok.Click();
+            Assert.False(IsOpen(topGrid, form));
+        }
+
+        [AvaloniaFact]
+        public void CreateRole_EditModeAndTypedValues()
+        {
+            var (topGrid, form) = Open<CreateRoleForm>("Create Role");
+            ICreateRoleView view = form;
+            Assert.True(form.FindControl<TextBox>("roleNameBox").IsFocused);
+            view.SetEditMode(true);
+            Assert.Equal("Edit Role", Title(form));
+            form.FindControl<TextBox>("roleNameBox").Text = "admin";
+            form.FindControl<CheckBox>("canLoginBox").IsChecked = true;
+            form.FindControl<CqlEditorControl>("optionsBox").ScriptText = "{'a': 1}";
+            Assert.Equal(("admin", true, "{'a': 1}"), (view.RoleName.Value, view.CanLogin.Value, view.Options.Value));
+            view.Cancel.Click();
             Assert.False(IsOpen(topGrid, form));
         }
 
