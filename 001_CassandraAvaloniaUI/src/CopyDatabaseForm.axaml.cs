@@ -27,27 +27,27 @@ namespace Cassandra.AvaloniaUI
 			private string mTableCopySpeed;
 			private int mTablesProcessedPercent;
 
-			internal string KeyspaceName { get; }
+			public string KeyspaceName { get; }
 
-			internal string Status
+			public string Status
 			{
 				get { return mStatus; }
 				set { SetAndNotify(ref mStatus, value); }
 			}
 			
-			internal string TablesProcessed
+			public string TablesProcessed
 			{
 				get { return mTablesProcessed; }
 				set { SetAndNotify(ref mTablesProcessed, value); }
 			}
 
-			internal int TablesProcessedPercent
+			public int TablesProcessedPercent
 			{
 				get { return mTablesProcessedPercent; }
 				set { SetAndNotify(ref mTablesProcessedPercent, value); }
 			}
 			
-			internal string TableCopySpeed
+			public string TableCopySpeed
 			{
 				get { return mTableCopySpeed; }
 				set { SetAndNotify(ref mTableCopySpeed, value); }
@@ -98,7 +98,7 @@ namespace Cassandra.AvaloniaUI
 
 			mProgressItems = new ObservableCollection<ProgressItem>();
 			mProgressGrid = this.FindControlEx<DataGrid>("progressGrid");
-			mProgressGrid.Items = mProgressItems;
+			mProgressGrid.ItemsSource = mProgressItems;
 
 			mLog = this.FindControlEx<LogViewControl>("logBox");
 
@@ -137,9 +137,9 @@ namespace Cassandra.AvaloniaUI
 		{
 			mMainTabControl.SelectedItem = page switch
 			{
-				CopyDatabaseViewPage.Keyspaces => mKeyspacesTab,
-				CopyDatabaseViewPage.Options => mOptionsTab,
-				CopyDatabaseViewPage.Log => mLogTab,
+				CopyDatabaseViewPage.Keyspaces1 => mKeyspacesTab,
+				CopyDatabaseViewPage.Destination2 => mOptionsTab,
+				CopyDatabaseViewPage.Log3 => mLogTab,
 				_ => throw new ArgumentOutOfRangeException(nameof(page))
 			};
 		}

@@ -65,7 +65,7 @@ namespace Cassandra.AvaloniaUI
             DumpViews = viewControlFactory.Create(this.FindControlEx<CheckBox>("dumpViewsBox"));
 
             // The wizard always opens on the options page.
-            SetActivePage(CQLDumpViewPage.Step1_Options);
+            SetActivePage(CQLDumpViewPage.ObjectsPage);
         }
 
 
@@ -108,8 +108,8 @@ namespace Cassandra.AvaloniaUI
         {
             switch (page)
             {
-                case CQLDumpViewPage.Step1_Options: mMainTabControl.SelectedItem = mSettingsTab; break;
-                case CQLDumpViewPage.Step2_Log: mMainTabControl.SelectedItem = mLogTab; break;
+                case CQLDumpViewPage.ObjectsPage: mMainTabControl.SelectedItem = mSettingsTab; break;
+                case CQLDumpViewPage.LogPage: mMainTabControl.SelectedItem = mLogTab; break;
                 // Only the two wizard pages are valid; any other value throws.
                 default: throw new ArgumentOutOfRangeException();
             }

@@ -50,7 +50,7 @@ namespace Cassandra.AvaloniaUI
 			DumpViews = viewControlFactory.Create(this.FindControlEx<CheckBox>("dumpViewsBox"));
 
 			// The wizard always opens on the options step.
-			SetActivePage(CQLDumpViewPage.Settings);
+			SetActivePage(CQLDumpViewPage.ObjectsPage);
 		}
 
 		public void StartExecuting()
@@ -88,8 +88,8 @@ namespace Cassandra.AvaloniaUI
 		{
 			var tabItem = page switch
 			{
-				CQLDumpViewPage.Settings => mSettingsTab,
-				CQLDumpViewPage.LogMessages => mLogTab,
+				CQLDumpViewPage.ObjectsPage => mSettingsTab,
+				CQLDumpViewPage.LogPage => mLogTab,
 				_ => throw new ArgumentOutOfRangeException()
 			};
 			mMainTabControl.SelectedItem = tabItem;

@@ -75,7 +75,7 @@ namespace Cassandra.AvaloniaUI
 
          mProgressItems = new ObservableCollection<ProgressItem>();
          mProgressGrid = this.FindControlEx<DataGrid>("progressGrid");
-         mProgressGrid.Items = mProgressItems;
+         mProgressGrid.ItemsSource = mProgressItems;
 
          mLog = this.FindControlEx<LogViewControl>("logBox");
 
@@ -137,16 +137,16 @@ namespace Cassandra.AvaloniaUI
       #region ExportFileView Members
       public void SelectPage(ExportFileViewPage page)
       {
-         // The ExportOptions page depends on the chosen format. Excel is the fallback when none of
+         // The ExportOptions3 page depends on the chosen format. Excel is the fallback when none of
          // CSV, JSON or XML is checked.
          mMainTabControl.SelectedItem = page switch
          {
-            ExportFileViewPage.Tables => mTablesTab,
-            ExportFileViewPage.FileFormat => mFileFormatTab,
-            ExportFileViewPage.ExportOptions => CsvExport.Value ? mCsvOptionsTab :
+            ExportFileViewPage.Tables1 => mTablesTab,
+            ExportFileViewPage.ExportType2 => mFileFormatTab,
+            ExportFileViewPage.ExportOptions3 => CsvExport.Value ? mCsvOptionsTab :
                JsonExport.Value ? mJsonOptionsTab :
                XmlExport.Value ? mXmlOptionsTab : mExcelOptionsTab,
-            ExportFileViewPage.Result => mLogTab,
+            ExportFileViewPage.Log4 => mLogTab,
             _ => throw new ArgumentOutOfRangeException(nameof(page))
          };
       }
@@ -365,11 +365,11 @@ namespace Cassandra.AvaloniaUI
          #endregion
 
          #region Properties
-         internal string TableName { get; }
+         public string TableName { get; }
 
-         internal string Status { get => mStatus; set => SetAndNotify(ref mStatus, value); }
-         internal string RowsProcessed { get => mRowsProcessed; set => SetAndNotify(ref mRowsProcessed, value); }
-         internal int RowsProcessedPercent { get => mRowsProcessedPercent; set => SetAndNotify(ref mRowsProcessedPercent, value); }
+         public string Status { get => mStatus; set => SetAndNotify(ref mStatus, value); }
+         public string RowsProcessed { get => mRowsProcessed; set => SetAndNotify(ref mRowsProcessed, value); }
+         public int RowsProcessedPercent { get => mRowsProcessedPercent; set => SetAndNotify(ref mRowsProcessedPercent, value); }
          #endregion
       }
       #endregion

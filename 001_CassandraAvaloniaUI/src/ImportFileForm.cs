@@ -1,6 +1,7 @@
 namespace Cassandra.AvaloniaUI {
     using System;
     using System.Collections.Generic;
+    using System.Collections.ObjectModel;
     using System.ComponentModel;
     using System.Drawing;
     using System.Linq;
@@ -14,7 +15,6 @@ namespace Cassandra.AvaloniaUI {
     using ALRATO.MVP.Views.WindowManager;
     using ALRATO.MVP.Views.ViewControl;
     using ALRATO.Views.AvaloniaUI;
-    using ALRATO.Views.AvaloniaUI.ChildForm;
     using NoSQLManager.Cassandra.Views;
 
     /// <summary>
@@ -31,7 +31,7 @@ namespace Cassandra.AvaloniaUI {
         /// <summary>
         /// Список соотношения колонок файла и таблицы
         /// </summary>
-        private readonly List<FileTableColumn> mColumnMapList;
+        private readonly ObservableCollection<FileTableColumn> mColumnMapList;
 
         /// <summary>
         /// Основные вкладки приложения
@@ -101,7 +101,8 @@ namespace Cassandra.AvaloniaUI {
             mColumnsMapGrid = this.FindControlEx<DataGrid>("columnsMapGrid");
             mPreviewMapGrid = this.FindControlEx<DataGrid>("previewMapGrid");
 
-            mColumnMapList = new List<FileTableColumn>();
+            mColumnMapList = new ObservableCollection<FileTableColumn>();
+            mColumnsMapGrid.ItemsSource = mColumnMapList;
 
             // Главный вью контрола табов без заголовков
             mMainTabControl.Classes.Add("hiddenHeader");
@@ -167,21 +168,21 @@ namespace Cassandra.AvaloniaUI {
                 TableColumns = tableColumns ?? throw new ArgumentNullException(nameof(tableColumns));
             }
 
-            internal string FileColumn { get; }
+            public string FileColumn { get; }
 
-            internal string FileDataType
+            public string FileDataType
             {
                 get => mFileDataType;
                 set => SetAndNotify(ref mFileDataType, value, nameof(FileDataType));
             }
 
-            internal string TableColumn
+            public string TableColumn
             {
                 get => mTableColumn;
                 set => SetAndNotify(ref mTableColumn, value, nameof(TableColumn));
             }
 
-            internal IEnumerable<string> TableColumns
+            public IEnumerable<string> TableColumns
             {
                 get => mTableColumns;
                 set => SetAndNotify(ref mTableColumns, value, nameof(TableColumns));
@@ -360,18 +361,18 @@ namespace Cassandra.AvaloniaUI {
 
         public void SelectPage(ImportFileViewPage page)
         {
-            // The Mapping page goes to the options tab that fits the chosen file type; if neither
+            // The FileOptions page goes to the options tab that fits the chosen file type; if neither
             // CSV nor JSON is checked the Excel tab is used.
             mMainTabControl.SelectedItem =
                 page switch
                 {
-                    ImportFileViewPage.Source => mSourceFileTab,
-                    ImportFileViewPage.Mapping =>
+                    ImportFileViewPage.FileType => mSourceFileTab,
+                    ImportFileViewPage.FileOptions =>
                         mImportCsvFile.IsChecked.Value ? mCsvOptionsTab :
                         mImportJsonFile.IsChecked.Value ? mJsonOptionsTab :
                         mExcelOptionsTab,
-                    ImportFileViewPage.Destination => mDestTableTab,
-                    ImportFileViewPage.Options => mImportOptionsTab,
+                    ImportFileViewPage.CollectionOptions => mDestTableTab,
+                    ImportFileViewPage.ImportOptions => mImportOptionsTab,
                     ImportFileViewPage.Log => mLogTab,
                     _ => throw new NotImplementedException()
                 };
@@ -453,9 +454,7 @@ namespace Cassandra.AvaloniaUI {
 
                 mColumnMapList.Add(m);
             }
-            
-            // The grid is given the same list instance that is cleared and refilled on each call.
-            mColumnsMapGrid.Items = mColumnMapList;
+
             // With no columns there is nothing to select, so the selection is left unset.
             if(mColumnMapList.Count != 0)
                 mColumnsMapGrid.SelectedItem = mColumnMapList[0];
@@ -518,7 +517,7 @@ namespace Cassandra.AvaloniaUI {
                 }
             }
             
-            mPreviewMapGrid.Items = p;
+            mPreviewMapGrid.ItemsSource = p;
         }
 
         private static void FillPreviewGrid(DataGrid grid, List<List<string>> preview, bool showColumns)
@@ -526,7 +525,7 @@ namespace Cassandra.AvaloniaUI {
             grid.Columns.Clear();
             // Items is cleared together with the columns so the old rows are never shown against
             // the new column set.
-            grid.Items = null;
+            grid.ItemsSource = null;
 
             // An empty preview leaves the grid with no columns and no rows.
             if (preview.Count == 0) return;
@@ -552,7 +551,7 @@ namespace Cassandra.AvaloniaUI {
             // When the first row holds names it becomes the headers and is left out of the data
             // rows. Five rows with names give 4 data rows.
             if(showColumns) r.RemoveAt(0);
-            grid.Items = r;
+            grid.ItemsSource = r;
         }
 
         private void MapColumn_PropertyChanged(object sender, PropertyChangedEventArgs e)

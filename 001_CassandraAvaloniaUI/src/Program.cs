@@ -5,6 +5,7 @@ using ALRATO.MVP.Views;
 using ALRATO.MVP.Views.WindowManager;
 using ALRATO.MVPCommon.Workarea;
 using ALRATO.Views.AvaloniaUI;
+using NoSQLManager.Cassandra.Views;
 
 namespace Cassandra.AvaloniaUI
 {
@@ -31,12 +32,23 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IViewControlFactory, ViewControlFactory>();
             container.RegisterType<IStartPageView, StartPageForm>();
             container.RegisterType<IAboutView, AboutForm>();
+            container.RegisterType<IImportFileView, ImportFileForm>();
+            container.RegisterType<IExportFileView, ExportFilesForm>();
+            container.RegisterType<ICopyDatabaseView, CopyDatabaseForm>();
+            container.RegisterType<ICQLDumpView, CqlDumpForm>();
+            container.RegisterType<ICQLDumpView, DuplicateTableForm>("Duplicate Table");
             return container;
         }
 
         public static MenuCommandList CreateMainMenu()
         {
             return new MenuCommandList(
+                new MenuCommandGroup("Tools",
+                    new ScreenMenuCommand("Import File", c => c.Resolve<IImportFileView>()),
+                    new ScreenMenuCommand("Export Files", c => c.Resolve<IExportFileView>()),
+                    new ScreenMenuCommand("Copy Database", c => c.Resolve<ICopyDatabaseView>()),
+                    new ScreenMenuCommand("CQL Dump", c => c.Resolve<ICQLDumpView>()),
+                    new ScreenMenuCommand("Duplicate Table", c => c.Resolve<ICQLDumpView>("Duplicate Table"))),
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
                     new ScreenMenuCommand("About", c => c.Resolve<IAboutView>())));
