@@ -1,10 +1,12 @@
 using System;
 using Avalonia;
 using ALRATO.DI;
+using ALRATO.MVP.ProcessModel.View;
 using ALRATO.MVP.Views;
 using ALRATO.MVP.Views.WindowManager;
 using ALRATO.MVPCommon.Workarea;
 using ALRATO.Views.AvaloniaUI;
+using ALRATO.Views.AvaloniaUI.Dialogs;
 using NoSQLManager.Cassandra.Views;
 
 namespace Cassandra.AvaloniaUI
@@ -32,6 +34,13 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IViewControlFactory, ViewControlFactory>();
             container.RegisterType<IStartPageView, StartPageForm>();
             container.RegisterType<IAboutView, AboutForm>();
+            container.RegisterType<IConfirmationDialogView, ConfirmationDialogControl>();
+            container.RegisterType<IErrorDialogView, ErrorDialogControl>();
+            container.RegisterType<IInformationDialogView, InformationDialogControl>();
+            container.RegisterType<IInputDialogView, InputDialogControl>();
+            container.RegisterType<IShowCommandView, ShowCqlCommandForm>();
+            container.RegisterType<IProgressView, ProgressForm>();
+            container.RegisterType<IEnterLicenseCodeView, EnterLicenseCodeForm>();
             container.RegisterType<IImportFileView, ImportFileForm>();
             container.RegisterType<IExportFileView, ExportFilesForm>();
             container.RegisterType<ICopyDatabaseView, CopyDatabaseForm>();
@@ -51,7 +60,8 @@ namespace Cassandra.AvaloniaUI
                     new ScreenMenuCommand("Duplicate Table", c => c.Resolve<ICQLDumpView>("Duplicate Table"))),
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
-                    new ScreenMenuCommand("About", c => c.Resolve<IAboutView>())));
+                    new ScreenMenuCommand("About", c => c.Resolve<IAboutView>()),
+                    new ScreenMenuCommand("Enter Registration Code", c => c.Resolve<IEnterLicenseCodeView>())));
         }
 
         /// <summary>
