@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
-using Avalonia.LogicalTree;
+using Avalonia.VisualTree;
 using Avalonia.Threading;
 using ALRATO.Views.AvaloniaUI;
 using Cassandra.AvaloniaUI;
@@ -101,7 +101,7 @@ namespace UITests
             var preview = form.FindControl<DataGrid>("previewMapGrid");
             Assert.Equal(2, preview.Columns.Count);
             Assert.Equal(new[] { "2", "q" }, (string[])preview.ItemsSource.Cast<object>().Last());
-            var combos = form.FindControl<DataGrid>("columnsMapGrid").GetLogicalDescendants().OfType<ComboBox>().ToList();
+            var combos = form.FindControl<DataGrid>("columnsMapGrid").GetVisualDescendants().OfType<ComboBox>().ToList();
             Assert.Equal(new object[] { "x", "y" }, combos.Select(c => c.SelectedItem));
             Assert.Empty(changes);
             combos[1].SelectedItem = "z";
