@@ -50,6 +50,11 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IShowCommandView, ShowCqlCommandForm>();
             container.RegisterType<IProgressView, ProgressForm>();
             container.RegisterType<IEnterLicenseCodeView, EnterLicenseCodeForm>();
+            container.RegisterType<IImportFileView, ImportFileForm>();
+            container.RegisterType<IExportFileView, ExportFilesForm>();
+            container.RegisterType<ICopyDatabaseView, CopyDatabaseForm>();
+            container.RegisterType<ICQLDumpView, CqlDumpForm>();
+            container.RegisterType<ICQLDumpView, DuplicateTableForm>("Duplicate Table");
             return container;
         }
 
@@ -67,6 +72,12 @@ namespace Cassandra.AvaloniaUI
                     new ScreenMenuCommand("Create Role", c => c.Resolve<ICreateRoleView>()),
                     new ScreenMenuCommand("Create Trigger", c => c.Resolve<ICreateTriggerView>()),
                     new ScreenMenuCommand("User Type Column", c => c.Resolve<IUserTypeColumnView>())),
+                new MenuCommandGroup("Tools",
+                    new ScreenMenuCommand("Import File", c => c.Resolve<IImportFileView>()),
+                    new ScreenMenuCommand("Export Files", c => c.Resolve<IExportFileView>()),
+                    new ScreenMenuCommand("Copy Database", c => c.Resolve<ICopyDatabaseView>()),
+                    new ScreenMenuCommand("CQL Dump", c => c.Resolve<ICQLDumpView>()),
+                    new ScreenMenuCommand("Duplicate Table", c => c.Resolve<ICQLDumpView>("Duplicate Table"))),
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
                     new ScreenMenuCommand("About", c => c.Resolve<IAboutView>()),
