@@ -7,6 +7,7 @@ using ALRATO.MVP.Views.WindowManager;
 using ALRATO.MVPCommon.Workarea;
 using ALRATO.Views.AvaloniaUI;
 using ALRATO.Views.AvaloniaUI.Dialogs;
+using NoSQLManager.Cassandra.Views;
 
 namespace Cassandra.AvaloniaUI
 {
@@ -33,6 +34,15 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IViewControlFactory, ViewControlFactory>();
             container.RegisterType<IStartPageView, StartPageForm>();
             container.RegisterType<IAboutView, AboutForm>();
+            container.RegisterType<IRegisterServerView, RegisterServerForm>();
+            container.RegisterType<ICassandraOptionsView, CassandraOptionsForm>();
+            container.RegisterType<ICreateKeyspaceView, CreateKeyspaceForm>();
+            container.RegisterType<ICreateColumnView, CreateColumnForm>();
+            container.RegisterType<ICreateIndexView, CreateIndexForm>();
+            container.RegisterType<ICreateUserView, CreateUserForm>();
+            container.RegisterType<ICreateRoleView, CreateRoleForm>();
+            container.RegisterType<ICreateTriggerView, CreateTriggerForm>();
+            container.RegisterType<IUserTypeColumnView, UserTypeColumnForm>();
             container.RegisterType<IConfirmationDialogView, ConfirmationDialogControl>();
             container.RegisterType<IErrorDialogView, ErrorDialogControl>();
             container.RegisterType<IInformationDialogView, InformationDialogControl>();
@@ -40,24 +50,46 @@ namespace Cassandra.AvaloniaUI
             container.RegisterType<IShowCommandView, ShowCqlCommandForm>();
             container.RegisterType<IProgressView, ProgressForm>();
             container.RegisterType<IEnterLicenseCodeView, EnterLicenseCodeForm>();
-            container.RegisterType<NoSQLManager.Cassandra.Views.IDataEditorView, DataEditorControl2>();
-            container.RegisterType<NoSQLManager.Cassandra.Views.ICQLEditorView, CqlEditorForm>();
-            container.RegisterType<NoSQLManager.Cassandra.Views.IUdfEditorView, UdfEditorForm>();
-            container.RegisterType<NoSQLManager.Cassandra.Views.IAggregateEditorView, AggregateEditorForm>();
-            container.RegisterType<NoSQLManager.Cassandra.Views.IUserTypeEditorView, UserTypeEditorForm>();
-            container.RegisterType<NoSQLManager.Cassandra.Views.IViewEditorView, ViewEditorForm>();
+            container.RegisterType<IDataEditorView, DataEditorControl2>();
+            container.RegisterType<ICQLEditorView, CqlEditorForm>();
+            container.RegisterType<IUdfEditorView, UdfEditorForm>();
+            container.RegisterType<IAggregateEditorView, AggregateEditorForm>();
+            container.RegisterType<IUserTypeEditorView, UserTypeEditorForm>();
+            container.RegisterType<IViewEditorView, ViewEditorForm>();
+            container.RegisterType<IImportFileView, ImportFileForm>();
+            container.RegisterType<IExportFileView, ExportFilesForm>();
+            container.RegisterType<ICopyDatabaseView, CopyDatabaseForm>();
+            container.RegisterType<ICQLDumpView, CqlDumpForm>();
+            container.RegisterType<ICQLDumpView, DuplicateTableForm>("Duplicate Table");
             return container;
         }
 
         public static MenuCommandList CreateMainMenu()
         {
             return new MenuCommandList(
+                new MenuCommandGroup("Server",
+                    new ScreenMenuCommand("Register Server", c => c.Resolve<IRegisterServerView>(), true),
+                    new ScreenMenuCommand("Options", c => c.Resolve<ICassandraOptionsView>())),
+                new MenuCommandGroup("Schema",
+                    new ScreenMenuCommand("Create Keyspace", c => c.Resolve<ICreateKeyspaceView>()),
+                    new ScreenMenuCommand("Create Column", c => c.Resolve<ICreateColumnView>()),
+                    new ScreenMenuCommand("Create Index", c => c.Resolve<ICreateIndexView>()),
+                    new ScreenMenuCommand("Create User", c => c.Resolve<ICreateUserView>()),
+                    new ScreenMenuCommand("Create Role", c => c.Resolve<ICreateRoleView>()),
+                    new ScreenMenuCommand("Create Trigger", c => c.Resolve<ICreateTriggerView>()),
+                    new ScreenMenuCommand("User Type Column", c => c.Resolve<IUserTypeColumnView>())),
                 new MenuCommandGroup("Editors",
                     new ScreenMenuCommand("CQL Editor", c => NewCqlEditor(c), true),
-                    new ScreenMenuCommand("UDF Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IUdfEditorView>()),
-                    new ScreenMenuCommand("Aggregate Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IAggregateEditorView>()),
-                    new ScreenMenuCommand("User Type Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IUserTypeEditorView>()),
-                    new ScreenMenuCommand("View Editor", c => c.Resolve<NoSQLManager.Cassandra.Views.IViewEditorView>())),
+                    new ScreenMenuCommand("UDF Editor", c => c.Resolve<IUdfEditorView>()),
+                    new ScreenMenuCommand("Aggregate Editor", c => c.Resolve<IAggregateEditorView>()),
+                    new ScreenMenuCommand("User Type Editor", c => c.Resolve<IUserTypeEditorView>()),
+                    new ScreenMenuCommand("View Editor", c => c.Resolve<IViewEditorView>())),
+                new MenuCommandGroup("Tools",
+                    new ScreenMenuCommand("Import File", c => c.Resolve<IImportFileView>()),
+                    new ScreenMenuCommand("Export Files", c => c.Resolve<IExportFileView>()),
+                    new ScreenMenuCommand("Copy Database", c => c.Resolve<ICopyDatabaseView>()),
+                    new ScreenMenuCommand("CQL Dump", c => c.Resolve<ICQLDumpView>()),
+                    new ScreenMenuCommand("Duplicate Table", c => c.Resolve<ICQLDumpView>("Duplicate Table"))),
                 new MenuCommandGroup("Help",
                     new ScreenMenuCommand("Start Page", c => c.Resolve<IStartPageView>(), true),
                     new ScreenMenuCommand("About", c => c.Resolve<IAboutView>()),
@@ -67,9 +99,9 @@ namespace Cassandra.AvaloniaUI
         /// <summary>
         /// The CQL editor opens with one empty script tab to type in; further tabs are the caller's.
         /// </summary>
-        private static NoSQLManager.Cassandra.Views.ICQLEditorView NewCqlEditor(IDIContainer container)
+        private static ICQLEditorView NewCqlEditor(IDIContainer container)
         {
-            var editor = container.Resolve<NoSQLManager.Cassandra.Views.ICQLEditorView>();
+            var editor = container.Resolve<ICQLEditorView>();
             editor.AddTab(0, string.Empty, "Script 1", false);
             return editor;
         }
