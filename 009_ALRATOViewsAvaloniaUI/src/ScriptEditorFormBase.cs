@@ -340,7 +340,11 @@ namespace ALRATO.Views.AvaloniaUI
 
         private void ScriptCompletionRequest(ScriptEditorControlBase sender, out int fragemtStart, out int fragmentLength, out ICollection<CompletionItem> completionList)
         {
-            OnCompletionRequest(out fragemtStart, out fragmentLength, out completionList);
+            // With no host listening there are no items, so typing opens no list.
+            fragemtStart = fragmentLength = 0;
+            completionList = null;
+            if (OnCompletionRequest != null)
+                OnCompletionRequest(out fragemtStart, out fragmentLength, out completionList);
         }
 
         private void ScriptValueChangedProc(ScriptEditorControlBase sender)

@@ -229,6 +229,8 @@ namespace UITests
                 mainForm.KeyPress(key, key < Key.F1 ? RawInputModifiers.Control : RawInputModifiers.None, PhysicalKey.None, null);
             Assert.Equal(new[] { "favorite 7", "removed 2", "selected ", "selected select", "all", "cursor", "selection", "load", "save" },
                 events);
+            mainForm.KeyTextInput("s");
+            Assert.Equal("select 1;\ns a from t;", pages[1].ScriptEditor.ScriptText);
 
             view.ExecuteStarted(string.Empty);
             Assert.True(form.FindControl<Panel>("statusPanel").IsVisible);
