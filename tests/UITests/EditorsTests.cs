@@ -202,8 +202,6 @@ namespace UITests
             view.ExecuteControl.OnClick += _ => events.Add("all");
             view.ExecuteUnderCursorControl.OnClick += _ => events.Add("cursor");
             view.ExecuteSelectedControl.OnClick += _ => events.Add("selection");
-            view.LoadScriptControl.OnClick += _ => events.Add("load");
-            view.SaveScriptControl.OnClick += _ => events.Add("save");
             view.AddTab(1, "select 1;\nselect a from t;", "A caption longer than fifteen", false);
             view.AddTab(2, string.Empty, "fav", true);
             var tabs = form.FindControl<TabControl>("tcScripts");
@@ -225,9 +223,9 @@ namespace UITests
             var editor = pages[1].ScriptEditor.FindControl<AvaloniaEdit.TextEditor>("textEditor");
             editor.Select(10, 6);
             editor.TextArea.Focus();
-            foreach (var key in new[] { Key.F5, Key.F6, Key.F9, Key.O, Key.S })
-                mainForm.KeyPress(key, key < Key.F1 ? RawInputModifiers.Control : RawInputModifiers.None, PhysicalKey.None, null);
-            Assert.Equal(new[] { "favorite 7", "removed 2", "selected ", "selected select", "all", "cursor", "selection", "load", "save" },
+            foreach (var key in new[] { Key.F5, Key.F6, Key.F9 })
+                mainForm.KeyPress(key, RawInputModifiers.None, PhysicalKey.None, null);
+            Assert.Equal(new[] { "favorite 7", "removed 2", "selected ", "selected select", "all", "cursor", "selection" },
                 events);
             mainForm.KeyTextInput("s");
             Assert.Equal("select 1;\ns a from t;", pages[1].ScriptEditor.ScriptText);
