@@ -70,18 +70,27 @@ namespace Cassandra.AvaloniaUI
         public CqlEditorControl()
         {
             mTextBox.SyntaxHighlighting = gCassandraHighlighting;
+            mTextBox.TextArea.TextView.LineTransformers.Add(mTableNames);
+            mTextBox.TextArea.TextView.LineTransformers.Add(mUdtNames);
         }
         #endregion
 
         #region Public methods
         internal void SetTableNames(System.Collections.Generic.IEnumerable<String> names)
         {
+            mTableNames.SetNames(names);
+            mTextBox.TextArea.TextView.Redraw();
         }
 
         internal void SetUdtNames(System.Collections.Generic.IEnumerable<String> names)
         {
+            mUdtNames.SetNames(names);
+            mTextBox.TextArea.TextView.Redraw();
         }
         #endregion
+
+        private readonly NameColorizer mTableNames = new NameColorizer(CassandraSyntaxColorSchema.TableColor);
+        private readonly NameColorizer mUdtNames = new NameColorizer(CassandraSyntaxColorSchema.UdtColor);
 
         #region Protected methods
         /// <summary>
@@ -130,5 +139,34 @@ namespace Cassandra.AvaloniaUI
             return completionData;
         }
         #endregion
+    }
+
+    /// <summary>
+    /// Shows the identifiers that match one of its names, ignoring case, in its colour.
+    /// </summary>
+    class NameColorizer : AvaloniaEdit.Rendering.DocumentColorizingTransformer
+    {
+        static readonly System.Text.RegularExpressions.Regex gIdentRegex = new System.Text.RegularExpressions.Regex(@"[A-Za-z_][A-Za-z0-9_]*");
+        readonly Avalonia.Media.IBrush mBrush;
+        System.Collections.Generic.HashSet<string> mNames = new System.Collections.Generic.HashSet<string>();
+
+        internal NameColorizer(System.Drawing.Color color)
+        {
+            mBrush = color.ToSolidBrush();
+        }
+
+        internal void SetNames(System.Collections.Generic.IEnumerable<string> names)
+        {
+            mNames = new System.Collections.Generic.HashSet<string>(names, StringComparer.OrdinalIgnoreCase);
+        }
+
+        protected override void ColorizeLine(AvaloniaEdit.Document.DocumentLine line)
+        {
+            string text = CurrentContext.Document.GetText(line);
+            foreach (System.Text.RegularExpressions.Match match in gIdentRegex.Matches(text))
+                if (mNames.Contains(match.Value))
+                    ChangeLinePart(line.Offset + match.Index, line.Offset + match.Index + match.Length,
+                        element => element.TextRunProperties.SetForegroundBrush(mBrush));
+        }
     }
 }

@@ -246,6 +246,26 @@ namespace UITests
         }
 
         [AvaloniaFact]
+        public void CqlEditor_ShowsTableAndUdtNamesInTheirColours()
+        {
+            var (_, mainForm) = TestApp.Start();
+            var view = Open<ICQLEditorView>(mainForm, "CQL Editor");
+            view.AddTab(1, "select addr from Users;", "t", false);
+            view.SetTableNames(new[] { "users" });
+            view.SetUdtNames(new[] { "addr" });
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            var page = ((Control)view).FindControl<TabControl>("tcScripts").Items.Cast<TabItem>()
+                .Select(t => (ScriptEditorFormPageInfo)t.Tag).Last();
+            var textView = page.ScriptEditor.FindControl<AvaloniaEdit.TextEditor>("textEditor").TextArea.TextView;
+            var line = textView.GetOrConstructVisualLine(textView.Document.GetLineByNumber(1));
+            string BrushAt(int offset) => line.Elements.First(e => e.RelativeTextOffset <= offset && offset < e.RelativeTextOffset + e.DocumentLength)
+                .TextRunProperties.ForegroundBrush.ToString();
+            Assert.Equal(Avalonia.Media.Color.FromRgb(70, 130, 180).ToString(), BrushAt(18));
+            Assert.Equal(BrushAt(18), BrushAt(8));
+            Assert.NotEqual(BrushAt(18), BrushAt(12));
+        }
+
+        [AvaloniaFact]
         public void EditorsMenu_OpensEachEditorAsTabThatCloses()
         {
             var (_, mainForm) = TestApp.Start();
