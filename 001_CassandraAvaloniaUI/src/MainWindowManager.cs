@@ -23,8 +23,7 @@ namespace Cassandra.AvaloniaUI
             mView.CloseAllButThisWindow.OnClick += _ => CloseAll(ActiveWindow);
         }
 
-        public IReadOnlyList<IWindowView> Windows => mWindows;
-        public IWindowView ActiveWindow { get; private set; }
+        private IWindowView ActiveWindow { get; set; }
 
         public void OpenWindow(IWindowView window)
         {
