@@ -340,10 +340,15 @@ namespace ALRATO.CassanrdraUtils
 			if (match.Groups[12].Value == "-")
 				offsetMinutes *= -1;
 
-			// Out-of-range parts such as month 13 throw ArgumentOutOfRangeException rather than
-			// returning false.
-			DateTime localDate = new DateTime(year, month, day, hour, minute, second, millisecond);
-			value = new DateTimeOffset(localDate, TimeSpan.FromMinutes(offsetMinutes));
+			try
+			{
+				DateTime localDate = new DateTime(year, month, day, hour, minute, second, millisecond);
+				value = new DateTimeOffset(localDate, TimeSpan.FromMinutes(offsetMinutes));
+			}
+			catch (ArgumentOutOfRangeException)
+			{
+				return false;
+			}
 			return true;
 		}
 
@@ -386,8 +391,14 @@ namespace ALRATO.CassanrdraUtils
 			int year = GetGroupAsInt(match.Groups[1]);
 			int month = GetGroupAsInt(match.Groups[2]);
 			int day = GetGroupAsInt(match.Groups[3]);
-			// Invalid dates such as 2021-02-30 throw instead of returning false.
-			value = new DateTime(year, month, day);
+			try
+			{
+				value = new DateTime(year, month, day);
+			}
+			catch (ArgumentOutOfRangeException)
+			{
+				return false;
+			}
 			return true;
 		}
 
@@ -426,7 +437,8 @@ namespace ALRATO.CassanrdraUtils
 			// The fraction is cut or padded to milliseconds. For example, ".5" becomes 500 and
 			// ".123456789" becomes 123.
 			int msec = fraction.Length == 0 ? 0 : int.Parse(fraction.PadRight(3, '0').Substring(0, 3), NumberStyles.None, CultureInfo.InvariantCulture);
-			// Hours above 23 roll over into the next day instead of failing.
+			if (hour > 23 || minute > 59 || second > 59)
+				return false;
 			value = DateTime.MinValue.Add(new TimeSpan(0, hour, minute, second, msec));
 			return true;
 		}
@@ -582,6 +594,7 @@ namespace ALRATO.CassanrdraUtils
 			switch (builtInType)
 			{
 				case CassandraBuiltInType.Bigint:
+				case CassandraBuiltInType.Counter:
 					long longVal;
 					return TryParseInt64(str, out longVal);
 
@@ -605,9 +618,7 @@ namespace ALRATO.CassanrdraUtils
 					float floatVal;
 					return TryParseFloat(str, out floatVal);
 
-				case CassandraBuiltInType.Counter:
 				case CassandraBuiltInType.Int:
-					// Counter is checked against the int range only.
 					int intVal;
 					return TryParseInt(str, out intVal);
 

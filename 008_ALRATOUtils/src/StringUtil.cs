@@ -202,7 +202,7 @@ public class StringUtil
 		if (buffer[0] == 0xfe && buffer[1] == 0xff)
 			return Encoding.BigEndianUnicode;
 		if (buffer[0] == 0 && buffer[1] == 0 && buffer[2] == 0xfe && buffer[3] == 0xff)
-			return Encoding.UTF32;
+			return new UTF32Encoding(true, true);
 		return Encoding.ASCII;
 	}
 

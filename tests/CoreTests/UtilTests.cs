@@ -72,6 +72,7 @@ public class UtilTests
 	[InlineData(new byte[] { 0xFF, 0xFE, 0x41, 0x00 }, "utf-16")]
 	[InlineData(new byte[] { 0xFF, 0xFE, 0x00, 0x00 }, "utf-32")]
 	[InlineData(new byte[] { 0xFE, 0xFF, 0x00, 0x41 }, "utf-16BE")]
+	[InlineData(new byte[] { 0x00, 0x00, 0xFE, 0xFF }, "utf-32BE")]
 	[InlineData(new byte[] { 0x41, 0x42 }, "us-ascii")]
 	public void GetFileEncodingByBom(byte[] bytes, string expected)
 	{

@@ -86,10 +86,13 @@ public class ValueTests
 	}
 
 	[Theory]
-	[InlineData("1", CassandraBuiltInType.Counter, true)]
+	[InlineData("3000000000", CassandraBuiltInType.Counter, true)]
 	[InlineData("1.5", CassandraBuiltInType.Int, false)]
 	[InlineData("12:00:00", CassandraBuiltInType.Date, false)]
 	[InlineData("12345-01-01", CassandraBuiltInType.Date, false)]
+	[InlineData("2021-02-30", CassandraBuiltInType.Date, false)]
+	[InlineData("2024-13-01 10:00:00", CassandraBuiltInType.Timestamp, false)]
+	[InlineData("25:00:00", CassandraBuiltInType.Time, false)]
 	[InlineData("x2021-01-01 10:00", CassandraBuiltInType.Timestamp, false)]
 	[InlineData("x10:00:00", CassandraBuiltInType.Time, false)]
 	[InlineData("300", CassandraBuiltInType.Tinyint, false)]
