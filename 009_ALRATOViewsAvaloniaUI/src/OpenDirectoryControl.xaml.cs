@@ -73,14 +73,14 @@ namespace ALRATO.Views.AvaloniaUI
             set => mDirNameEditor.Text = value;
         }
         /// <summary>
-        /// The dialog opens at the current path. If it is cancelled, which returns null or empty,
-        /// the field stays unchanged.
+        /// The dialog opens at the current path when it exists. If it is cancelled, which returns null
+        /// or empty, the field stays unchanged.
         /// </summary>
         private async void OpenDirButton_Click(object sender, RoutedEventArgs args)
         {
             OpenFolderDialog openDirDialog = new OpenFolderDialog
             {
-                Directory = DirName
+                Directory = System.IO.Directory.Exists(DirName) ? DirName : null
             };
             string dirName = await openDirDialog.ShowAsync(FormBase.ParentWindow);
             if (!String.IsNullOrEmpty(dirName))

@@ -131,7 +131,8 @@ namespace ALRATO.Views.AvaloniaUI
                 // A bare "db.sqlite" has no directory part, so it is passed through whole.
                 if (dir != string.Empty)
                 {
-                    openFileDialog.Directory = dir;
+                    if (Directory.Exists(dir))
+                        openFileDialog.Directory = dir;
                     openFileDialog.InitialFileName = Path.GetFileName(FileName);
                 }
                 else

@@ -135,7 +135,8 @@ namespace ALRATO.Views.AvaloniaUI
                 // proposed name. A name without a directory is used as it stands.
                 if (dir != string.Empty)
                 {
-                    saveFileDialog.Directory = dir;
+                    if (Directory.Exists(dir))
+                        saveFileDialog.Directory = dir;
                     saveFileDialog.InitialFileName = Path.GetFileName(FileName);
                 }
                 else
