@@ -51,6 +51,7 @@ namespace Cassandra.AvaloniaUI
 
                 mHostListEditor = this.FindControlEx<ListBox>("hostsEditor");
                 mHostListEditor.ItemsSource = mHostList;
+                mHostListEditor.SelectionChanged += (sender, e) => EnableControls();
 
                 PortEditor = this.FindControlEx<NumericBox>("portEditor");
                 PortEditor.SubscribeTextChanged(value => DoChanged());

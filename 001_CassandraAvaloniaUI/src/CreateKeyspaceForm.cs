@@ -111,6 +111,8 @@ namespace Cassandra.AvaloniaUI
 			mOkButton = this.FindControlEx<Button>("okButton");
 			mCancelButton = this.FindControlEx<Button>("cancelButton");
             mDataCentersGrid = this.FindControlEx<DataGrid>("dataCentersGrid");
+            // A refused cell's tip shows the exception's message, not the whole exception.
+            mDataCentersGrid.PreparingCellForEdit += (sender, e) => DataValidationErrors.SetErrorConverter(e.EditingElement, error => error is Exception exc ? exc.Message : error);
             mAddDataCeneterButton = this.FindControlEx<Button>("addDataCenterButton");
             mEditDataCeneterButton = this.FindControlEx<Button>("editDataCenterButton");
             mDeleteDataCeneterButton = this.FindControlEx<Button>("deleteDataCenterButton");
@@ -134,6 +136,7 @@ namespace Cassandra.AvaloniaUI
             this.DataContext = mDataModel;
             // This sets the initial enabled state from the radio button's starting value.
             EnableButtons();
+            mDataCentersGrid.SelectionChanged += (sender, e) => EnableButtons();
 		}
         #endregion
 

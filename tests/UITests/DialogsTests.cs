@@ -6,6 +6,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using ALRATO.Views.AvaloniaUI;
 using Cassandra.AvaloniaUI;
 using NoSQLManager.Cassandra.Views;
@@ -92,6 +93,20 @@ namespace UITests
         }
 
         [AvaloniaFact]
+        public void RegisterServer_RemoveFollowsTheHostSelection()
+        {
+            var (_, form) = Open<RegisterServerForm>("Register Server");
+            var conn = form.FindControl<CassandraConnectionControl>("connectionControl");
+            var list = conn.FindControl<ListBox>("hostsEditor");
+            var remove = conn.FindControl<Button>("removeHostButton");
+            ((IRegisterServerView)form).Hosts = new[] { "h1", "h2" };
+            list.SelectedItem = null;
+            Assert.False(remove.IsEnabled);
+            list.SelectedItem = "h2";
+            Assert.True(remove.IsEnabled);
+        }
+
+        [AvaloniaFact]
         public void Options_OpenAtPageAndSideListLandOnTheirPages()
         {
             var (topGrid, form) = Open<CassandraOptionsForm>("Options");
@@ -165,6 +180,34 @@ namespace UITests
             Assert.Equal("Edit Keyspace", Title(form));
             Click(TitlePanel(form).Children.OfType<Button>().Single());
             Assert.False(IsOpen(topGrid, form));
+        }
+
+        [AvaloniaFact]
+        public void CreateKeyspace_EditAndDeleteFollowTheDataCenterSelection()
+        {
+            var (_, form) = Open<CreateKeyspaceForm>("Create Keyspace");
+            ICreateKeyspaceView view = form;
+            var grid = form.FindControl<DataGrid>("dataCentersGrid");
+            view.UseNetworkTopologyStrategy.Value = true;
+            view.DataCenters = new[] { new KeyspaceViewDataCenter("east", 1), new KeyspaceViewDataCenter("west", 2) };
+            grid.SelectedItem = null;
+            Assert.False(form.FindControl<Button>("editDataCenterButton").IsEnabled || form.FindControl<Button>("deleteDataCenterButton").IsEnabled);
+            grid.SelectedIndex = 1;
+            Assert.True(form.FindControl<Button>("editDataCenterButton").IsEnabled && form.FindControl<Button>("deleteDataCenterButton").IsEnabled);
+        }
+
+        [AvaloniaFact]
+        public void CreateKeyspace_RefusedCellTipShowsTheMessageOnly()
+        {
+            var (_, form) = Open<CreateKeyspaceForm>("Create Keyspace");
+            ((ICreateKeyspaceView)form).UseNetworkTopologyStrategy.Value = true;
+            Click(form.FindControl<Button>("addDataCenterButton"));
+            Dispatcher.UIThread.RunJobs();
+            var grid = form.FindControl<DataGrid>("dataCentersGrid");
+            var editor = grid.GetVisualDescendants().OfType<TextBox>().Single();
+            editor.Text = "";
+            Assert.False(grid.CommitEdit());
+            Assert.Equal(new object[] { "Data center cannot be empty." }, DataValidationErrors.GetErrors(editor));
         }
 
         [AvaloniaFact]
