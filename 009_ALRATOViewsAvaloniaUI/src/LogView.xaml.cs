@@ -160,7 +160,7 @@ namespace ALRATO.Views.AvaloniaUI
 
         private void SelectAll_Click(object sender, RoutedEventArgs e)
         {
-            mTextBox.SelectAll();
+            mTextBox.Select(0, mTextBox.Document.TextLength);
         }
 
         private void Find_Click(object sender, RoutedEventArgs e)

@@ -210,8 +210,8 @@ namespace ALRATO.Views.AvaloniaUI
 			if (Focusable)
 				Focus();
 
-			if (mTextBox.Focusable)
-				mTextBox.Focus();
+			if (mTextBox.TextArea.Focusable)
+				mTextBox.TextArea.Focus();
 		}
 
 		public void ClearErrorLines()
@@ -371,7 +371,7 @@ namespace ALRATO.Views.AvaloniaUI
 
 		private void SelectAll_Click(object sender, RoutedEventArgs e)
 		{
-			mTextBox.SelectAll();
+			mTextBox.Select(0, mTextBox.Document.TextLength);
 		}
 
 		private void Undo_Click(object sender, RoutedEventArgs e)

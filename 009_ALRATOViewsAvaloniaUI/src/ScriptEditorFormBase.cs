@@ -96,8 +96,10 @@ namespace ALRATO.Views.AvaloniaUI
         public override void SetActiveWindow(bool isActive)
         {
             base.SetActiveWindow(isActive);
+            // The script takes the focus once it is shown: a tab just added or selected is laid
+            // out only after this call.
             if (isActive)
-                ActiveScript?.SetFocus();
+                Dispatcher.UIThread.Post(() => ActiveScript?.SetFocus(), DispatcherPriority.Loaded);
         }
 
         // IScriptEditorView:

@@ -195,6 +195,7 @@ namespace UITests
             var (_, mainForm) = TestApp.Start();
             var view = Open<ICQLEditorView>(mainForm, "CQL Editor");
             var form = (Control)view;
+            mainForm.KeyTextInput("x");
             var events = new List<string>();
             view.ScriptRemoved += id => events.Add("removed " + id);
             view.FavoriteTabOpened += id => events.Add("favorite " + id);
@@ -208,6 +209,7 @@ namespace UITests
             var pages = tabs.Items.Cast<TabItem>().Select(t => (ScriptEditorFormPageInfo)t.Tag).ToList();
             Assert.Equal(new[] { "Script 1", "A caption lo...", "fav" }, pages.Select(p => p.PageText.Text));
             Assert.Equal(new[] { false, false, true }, pages.Select(p => p.PageIcon != null));
+            Assert.Equal("x", pages[0].ScriptEditor.ScriptText);
 
             view.AddFavorite(7, "saved", "select 7;");
             Click(form, "bFavoriteScripts");

@@ -140,6 +140,20 @@ namespace UITests
         }
 
         [AvaloniaFact]
+        public void SelectAllMenus_SelectTheWholeTextWhileAnotherControlHasTheFocus()
+        {
+            var cql = new CqlEditorControl { ScriptText = "select a\nfrom t" };
+            var log = new LogViewControl { LogText = "line" };
+            var other = new TextBox();
+            Show(new StackPanel { Children = { other, cql, log } });
+            other.Focus();
+            Click(cql, "miSelectAll");
+            Click(log, "miSelectAll");
+            Assert.Equal(15, cql.FindControl<TextEditor>("textEditor").SelectionLength);
+            Assert.Equal(4, log.FindControl<TextEditor>("textEditor").SelectionLength);
+        }
+
+        [AvaloniaFact]
         public void CqlEditor_CompletionOpensOnCtrlSpaceAndTypingAndInsertsTheChosenItem()
         {
             var cql = new CqlEditorControl();
@@ -249,6 +263,20 @@ namespace UITests
             StartTests.Click(StartTests.FindMenuItem(mainForm, "Enter Registration Code"));
             Open<EnterLicenseCodeForm>(mainForm).Cancel.Click();
             Assert.IsNotType<Border>(Top(mainForm));
+        }
+
+        [AvaloniaFact]
+        public void TrialScreen_ShowsDaysLeftOnItsBarAndHidesItWithNoTrial()
+        {
+            var (container, _) = TestApp.Start();
+            var form = container.Resolve<UnregisteredCopyForm>();
+            IUnregisteredCopyView view = form;
+            var bar = form.FindControl<ProgressBar>("progressBar");
+            view.SetTrialDays(30, 12);
+            Assert.Equal("12 day(s) left", form.FindControl<TextBlock>("daysLeft").Text);
+            Assert.Equal((30.0, 18.0, true), (bar.Maximum, bar.Value, bar.IsVisible));
+            view.SetTrialDays(0, 0);
+            Assert.False(bar.IsVisible);
         }
 
         [AvaloniaFact]
