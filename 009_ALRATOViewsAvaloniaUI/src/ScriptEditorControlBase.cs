@@ -235,7 +235,7 @@ namespace ALRATO.Views.AvaloniaUI
 
 		public void SelectAll()
 		{
-			mTextBox.SelectAll();
+			mTextBox.Select(0, mTextBox.Document.TextLength);
 		}
 
 		public void SetFont(string fontName, int fontSize)
@@ -371,7 +371,7 @@ namespace ALRATO.Views.AvaloniaUI
 
 		private void SelectAll_Click(object sender, RoutedEventArgs e)
 		{
-			mTextBox.Select(0, mTextBox.Document.TextLength);
+			SelectAll();
 		}
 
 		private void Undo_Click(object sender, RoutedEventArgs e)
