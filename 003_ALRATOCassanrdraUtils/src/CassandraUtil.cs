@@ -21,10 +21,9 @@ namespace ALRATO.CassanrdraUtils {
         public const int MaxFieldNameLen = 48;
 
         /// <summary>
-        /// Kind is Unspecified, so wrapping this in a DateTimeOffset applies the local machine's
-        /// offset.
+        /// The Unix epoch in UTC, so wrapping this in a DateTimeOffset gives offset zero.
         /// </summary>
-        public static DateTime EpochStartDate = new DateTime(1970, 1, 1, 0, 0, 0);
+        public static DateTime EpochStartDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         public static string EndStatement => ";";
         
         public static string SystemVirtualSchema = "system_virtual_schema";

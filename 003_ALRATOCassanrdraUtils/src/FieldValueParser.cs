@@ -672,6 +672,15 @@ namespace ALRATO.CassanrdraUtils
 				case CassandraBuiltInType.Set:
 					return IsSet(str);
 
+				case CassandraBuiltInType.Point:
+					return IsPoint(str);
+
+				case CassandraBuiltInType.LineString:
+					return IsLineString(str);
+
+				case CassandraBuiltInType.Polygon:
+					return IsPolygon(str);
+
 				case CassandraBuiltInType.UserType:
 				case CassandraBuiltInType.Tuple:
 					throw new ParseFieldValueException("Complex types are not supported.");

@@ -158,8 +158,7 @@ public static class ValueConverter
 
 	public static string TimestampToDateString(DateTimeOffset value)
 	{
-		// No culture is passed, so the current culture's calendar applies.
-		return value.ToString("yyyy-MM-dd");
+		return value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 	}
 
 	public static string TimestampToTimeString(DateTimeOffset value)
@@ -193,7 +192,7 @@ public static class ValueConverter
 
 	public static string DateToString(DateTime value)
 	{
-		return ToLocalDateTime(value).ToString("yyyy-MM-dd");
+		return ToLocalDateTime(value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 	}
 
 	public static string DateToString(int value)
@@ -214,7 +213,7 @@ public static class ValueConverter
 	public static string TimeToString(DateTime value)
 	{
 		// FFFFFFF trims trailing zeros, e.g. 12:00:00.5 and not 12:00:00.5000000.
-		return ToLocalDateTime(value).ToString("HH:mm:ss.FFFFFFF");
+		return ToLocalDateTime(value).ToString("HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture);
 	}
 
 	public static string ListToString(IEnumerable cassandraList, ListColumnInfo listColumnInfo)

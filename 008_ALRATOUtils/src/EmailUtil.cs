@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 namespace ALRATO.Utils;
@@ -6,7 +7,7 @@ public static class EmailUtil
 {
 	public static void CreateEmail(string address, string subject, string body)
 	{
-		string bodyAdj = body.Replace("\r\n", "%0D%0A").Replace("\r", "%0D%0A").Replace("\n", "%0D%0A").Replace("\"", "");
-		System.Diagnostics.Process.Start("mailto:" + address + "?subject=" + subject + "&body=" + bodyAdj);
+		string bodyAdj = Uri.EscapeDataString(body.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\"", "")).Replace("%0A", "%0D%0A");
+		System.Diagnostics.Process.Start(new ProcessStartInfo("mailto:" + address + "?subject=" + Uri.EscapeDataString(subject) + "&body=" + bodyAdj) { UseShellExecute = true });
 	}
 }

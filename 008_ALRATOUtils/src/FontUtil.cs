@@ -9,8 +9,8 @@ public static class FontUtil
 {
 	public static IEnumerable<string> GetFontNames()
 	{
-		InstalledFontCollection ifc = new InstalledFontCollection();
-		return ifc.Families.Select(f => f.Name);
+		using InstalledFontCollection ifc = new InstalledFontCollection();
+		return ifc.Families.Select(f => f.Name).ToArray();
 	}
 	
 	public static readonly string[] DefualtFonts =

@@ -12,7 +12,7 @@ public class ListUtil
 		if (list1.Count != list2.Count) return false;
 		for (int i = 0; i < list1.Count; i++)					
 		{
-			if (!list1[i].Equals(list2[i])) return false;
+			if (!Equals(list1[i], list2[i])) return false;
 		}
 		return true;
 	}
@@ -22,7 +22,7 @@ public class ListUtil
 		if (list1.Count != list2.Count) return false;
 		for (int i = 0; i < list1.Count; i++)					
 		{
-			if (!list1[i].Equals(list2[i])) return false;
+			if (!Equals(list1[i], list2[i])) return false;
 		}
 		return true;
 	}
@@ -32,7 +32,7 @@ public class ListUtil
 		if (list1.Count != list2.Count) return false;
 		for (int i = 0; i < list1.Count; i++)					
 		{
-			if (!list1[i].Equals(list2[i])) return false;
+			if (!Equals(list1[i], list2[i])) return false;
 		}
 		return true;
 	}

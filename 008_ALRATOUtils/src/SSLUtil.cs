@@ -10,7 +10,6 @@ public static class SSLUtil
 		try
 		{
 			ServicePointManager.SecurityProtocol =
-				SecurityProtocolType.Ssl3 |
 				SecurityProtocolType.Tls |
 				SecurityProtocolType.Tls11 |
 				SecurityProtocolType.Tls12;

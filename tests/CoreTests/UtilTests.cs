@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Net;
 using System.Text;
 using ALRATO.DI;
 using ALRATO.Utils;
@@ -33,6 +34,13 @@ public class UtilTests
 	public void DequoteString(string text, string expected)
 	{
 		Assert.Equal(expected, StringUtil.DequoteString(text, '"'));
+	}
+
+	[Fact]
+	public void EnableAnySSLSetsTheTlsProtocols()
+	{
+		SSLUtil.EnableAnySSL();
+		Assert.True(ServicePointManager.SecurityProtocol.HasFlag(SecurityProtocolType.Tls12));
 	}
 
 	[Theory]

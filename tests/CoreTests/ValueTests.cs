@@ -7,6 +7,9 @@ using Cassandra;
 using Cassandra.Geometry;
 using Xunit;
 
+// One test changes the local time zone for a moment, so no other test runs beside it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CoreTests;
 
 public class ValueTests
@@ -101,6 +104,8 @@ public class ValueTests
 	[InlineData("anything", CassandraBuiltInType.Custom, true)]
 	[InlineData("{}", CassandraBuiltInType.Map, false)]
 	[InlineData("{}", CassandraBuiltInType.Set, true)]
+	[InlineData("POINT (1 2)", CassandraBuiltInType.Point, true)]
+	[InlineData("POINT (1 2)", CassandraBuiltInType.Polygon, false)]
 	public void CanParseValue(string text, CassandraBuiltInType type, bool expected)
 	{
 		Assert.Equal(expected, FieldValueParser.CanParseValue(text, type));
@@ -110,7 +115,24 @@ public class ValueTests
 	public void CanParseValueRejectsComplexAndUnknownTypes()
 	{
 		Assert.Throws<ParseFieldValueException>(() => FieldValueParser.CanParseValue("(1)", CassandraBuiltInType.Tuple));
-		Assert.Throws<ParseFieldValueException>(() => FieldValueParser.CanParseValue("POINT (1 2)", CassandraBuiltInType.Point));
+		Assert.Throws<ParseFieldValueException>(() => FieldValueParser.CanParseValue("1h", CassandraBuiltInType.Duration));
+	}
+
+	[Fact]
+	public void TimespanToDateTimeOffsetCountsFromTheUtcEpochInAnyTimeZone()
+	{
+		string tz = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
+		try
+		{
+			Assert.Equal(new DateTimeOffset(1970, 1, 2, 0, 0, 0, TimeSpan.Zero), CassandraUtil.TimespanToDateTimeOffset(TimeSpan.FromDays(1)));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", tz);
+			TimeZoneInfo.ClearCachedData();
+		}
 	}
 
 	private static string Cql(object value, ColumnTypeCode code, IColumnInfo info = null)
