@@ -499,6 +499,8 @@ namespace Cassandra.AvaloniaUI
 		private void CreateTableView()
 		{
 			mDataGrid.Columns.Clear();
+			mVisualDataSet = null;
+			mDataGrid.ItemsSource = null;
 			if (mDataSet== null) return;
 			mVisualDataSet = new VisualDataSet(mDataSet);
 			mVisualDataSet.AddRows(mDataSet.GetRows());
@@ -614,7 +616,7 @@ namespace Cassandra.AvaloniaUI
 			mAddNewRowButton2.IsEnabled = mVisualDataSet != null && !hasChanges;
 			mDeleteRowButton.IsEnabled =
 			mDeleteRowButton2.IsEnabled =
-			mDeleteRowButton2.IsVisible = hasSelection && !hasChanges;
+			mDeleteRowButton2.IsVisible = mAllowEdit && hasSelection && !hasChanges;
 
 			mApplyChangesButton.IsEnabled =
 			mCancelButton.IsEnabled = hasChanges;

@@ -442,8 +442,6 @@ namespace Cassandra.AvaloniaUI {
             // Held for the whole rebuild so the PropertyChanged events raised while the map grid
             // is populated are not reported back through OnColumnChanged.
             mChangesLocked = true;
-            // FillPreview indexes columns[0] to size its row array, so an empty column list fails
-            // here before the map list is cleared.
             FillPreview(columns);
             mColumnMapList.Clear();
 
@@ -490,8 +488,8 @@ namespace Cassandra.AvaloniaUI {
             mPreviewMapGrid.Columns.Clear();
 
             // Every column is assumed to have as many preview values as the first; one row array
-            // is made per value.
-            var p = new string[columns[0].PreviewValues.Count][];
+            // is made per value. An empty column list gives no rows.
+            var p = new string[columns.Count == 0 ? 0 : columns[0].PreviewValues.Count][];
 
             for (int c = 0; c < columns.Count; c++)
             {

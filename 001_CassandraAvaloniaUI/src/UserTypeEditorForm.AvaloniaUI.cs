@@ -255,10 +255,9 @@ namespace Cassandra.AvaloniaUI
             if (mLockSelectedColumnChangeEvent > 0)
                 return;
 
-            // Assumes a row is selected; when the selection is cleared by the user, SelectedItem
-            // is null and reading its name throws.
+            // When the user clears the selection, SelectedItem is null and a null name is reported.
             var viewColumn = (UserTypeEditorViewField)mColumnsGrid.SelectedItem;
-            OnSelectedFieldChanged?.Invoke(viewColumn.Name);
+            OnSelectedFieldChanged?.Invoke(viewColumn?.Name);
         }
 
         private void InitializeComponent()

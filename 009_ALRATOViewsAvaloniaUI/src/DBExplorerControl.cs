@@ -42,10 +42,10 @@ namespace ALRATO.Views.AvaloniaUI
       {
          // This is a counter, so nested Begin/End pairs are allowed. Events are held back until
          // the outermost EndUpdate brings it back to zero.
-         mUpdating++;
-         // This resets on every BeginUpdate, including nested ones, so a change made before an
-         // inner Begin is forgotten unless it happens again.
-         mTreeStructureChangedDuringUpdate = false;
+         // This resets only on the outermost BeginUpdate, so a change made before an inner Begin
+         // is still rebuilt by the outer EndUpdate.
+         if (mUpdating++ == 0)
+            mTreeStructureChangedDuringUpdate = false;
       }
 
       public void EndUpdate()

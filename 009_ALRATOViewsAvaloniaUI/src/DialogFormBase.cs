@@ -11,6 +11,11 @@ namespace ALRATO.Views.AvaloniaUI
     /// </summary>
     public abstract class DialogFormBase : FormBase, IDialogView
     {
+        protected DialogFormBase()
+        {
+            Closing += FormClosing;
+        }
+
         /// <summary>
         /// While mClosingView is set, FormClosing skips OnClosePressed, so closing from code cannot
         /// be vetoed. The flag is reset even if Close throws.

@@ -20,12 +20,15 @@ namespace ALRATO.Views.AvaloniaUI
             else
             {
                 Task task = form.ShowDialog(FormBase.ParentWindow);
+                // Pushed as ShowDialogAsync does, so dialogs opened from this one get it as their parent.
+                FormBase.gParentDialogs.Push(form);
                 
                 var cts = new CancellationTokenSource();
                 task.ContinueWith(_ => cts.Cancel());
                 // Runs a nested dispatcher loop so the caller blocks while the UI keeps working.
                 // The continuation cancels the token once the dialog task finishes.
                 Dispatcher.UIThread.MainLoop(cts.Token);
+                FormBase.gParentDialogs.Pop();
             }
         }
         
@@ -67,7 +70,7 @@ namespace ALRATO.Views.AvaloniaUI
         /// <summary>
         /// Stack of open modal forms. The top one is the parent of the next dialog.
         /// </summary>
-        private static readonly System.Collections.Generic.Stack<Window> gParentDialogs = 
+        internal static readonly System.Collections.Generic.Stack<Window> gParentDialogs = 
             new System.Collections.Generic.Stack<Window>();
         
         public static Window gMainWindow;

@@ -38,9 +38,9 @@ namespace ALRATO.Views.AvaloniaUI
                 return bitmap;
 
             using var memory = new MemoryStream();
-            // The image keeps its own stored format, so the Avalonia decoder has to read that
-            // format.
-            image.Save(memory, image.RawFormat);
+            // PNG has an encoder for every image, also one made in memory, and the Avalonia
+            // decoder reads it.
+            image.Save(memory, System.Drawing.Imaging.ImageFormat.Png);
             // Save leaves the stream at its end; rewinding lets the decoder read from the start.
             memory.Position = 0;
             bitmap = new Avalonia.Media.Imaging.Bitmap(memory);

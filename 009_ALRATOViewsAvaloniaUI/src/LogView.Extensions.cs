@@ -170,7 +170,8 @@ namespace ALRATO.Views.AvaloniaUI
         {
             return new CustomLinkVisualLineText(mLinkText, ParentVisualLine, length)
             {
-                RequireControlModifierForClick = RequireControlModifierForClick
+                RequireControlModifierForClick = RequireControlModifierForClick,
+                OnHyperlinkClicked = OnHyperlinkClicked
             };
         }
         #endregion

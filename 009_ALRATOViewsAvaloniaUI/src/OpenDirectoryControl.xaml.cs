@@ -38,6 +38,7 @@ namespace ALRATO.Views.AvaloniaUI
             // assignments to DirName.
             mDirNameEditor.SubscribeTextChanged((sender, value) => 
             {
+                RaisePropertyChanged(DirNameProperty, null, value);
                 foreach(OpenDirectoryTextChangedAction action in mActions)
                 {
                     action(value);

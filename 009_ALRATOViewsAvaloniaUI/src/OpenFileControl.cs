@@ -66,6 +66,7 @@ namespace ALRATO.Views.AvaloniaUI
             // Every subscriber gets the new text, in the order they subscribed.
             mFileNameEditor.SubscribeTextChanged((_, value) =>
                                                  {
+                                                     RaisePropertyChanged(FileNameProperty, null, value);
                                                      foreach (OpenFileTextChangedAction action in mActions)
                                                          action(value);
                                                  });
@@ -108,8 +109,10 @@ namespace ALRATO.Views.AvaloniaUI
         private async void OpenFileButton_Click(object sender, RoutedEventArgs args)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
+            if (Directory.Exists(InitialDirectory))
+                openFileDialog.Directory = InitialDirectory;
 
-            // An empty name leaves the dialog at its defaults.
+            // An empty name leaves the dialog at InitialDirectory or at its defaults.
             if (FileName != string.Empty)
             {
                 string dir = string.Empty;

@@ -11,8 +11,8 @@ namespace ALRATO.Views.AvaloniaUI
     {
         public static System.Drawing.Bitmap LoadBitmap(string uri)
         {
-            using (Stream stream = OpenStream(uri))
-                return new System.Drawing.Bitmap(stream);
+            // GDI+ reads from the stream for the bitmap's whole life, so it is left open.
+            return new System.Drawing.Bitmap(OpenStream(uri));
         }
         
         public static IImage LoadAvaloniaBitmap(string uri)

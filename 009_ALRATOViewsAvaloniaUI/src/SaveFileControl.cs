@@ -70,6 +70,7 @@ namespace ALRATO.Views.AvaloniaUI
             // Forwards each text change to every registered action, in registration order.
             mFileNameEditor.SubscribeTextChanged((_, value) =>
                                                  {
+                                                     RaisePropertyChanged(FileNameProperty, null, value);
                                                      foreach (SaveFileTextChangedAction action in mActions)
                                                          action(value);
                                                  });
@@ -112,8 +113,10 @@ namespace ALRATO.Views.AvaloniaUI
         private async void SaveFileButton_Click(object sender, RoutedEventArgs args)
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
+            if (Directory.Exists(InitialDirectory))
+                saveFileDialog.Directory = InitialDirectory;
 
-            // If the text is empty, the dialog opens with its defaults.
+            // If the text is empty, the dialog opens at InitialDirectory or with its defaults.
             if (FileName != string.Empty)
             {
                 string dir = string.Empty;

@@ -344,7 +344,6 @@ namespace ALRATO.Views.AvaloniaUI
 
 			miFind.IsEnabled = ApplicationCommands.Find.CanExecute(null, mTextBox.TextArea);;
 			miFindAndReplace.IsEnabled = !ReadOnly && ApplicationCommands.Replace.CanExecute(null, mTextBox.TextArea);
-			miFindAndReplace.IsEnabled = !ReadOnly;
 
 			miMakeUppercase.IsEnabled = !ReadOnly && !mTextBox.TextArea.Selection.IsEmpty && AvaloniaEditCommands.ConvertToUppercase.CanExecute(null, mTextBox.TextArea);
 			miMakeLowercase.IsEnabled = !ReadOnly && !mTextBox.TextArea.Selection.IsEmpty && AvaloniaEditCommands.ConvertToLowercase.CanExecute(null, mTextBox.TextArea);
@@ -531,11 +530,11 @@ namespace ALRATO.Views.AvaloniaUI
 				return;
 
 			int startOffset;
-			int endOffset;
+			int fragmentLength;
 			ICollection<CompletionItem> items;
 			// The host supplies the range to replace and the items to show. No window opens when
 			// it returns null or no items.
-			OnCompletionRequest(this, out startOffset, out endOffset, out items);
+			OnCompletionRequest(this, out startOffset, out fragmentLength, out items);
 
 			if ((items == null) || (items.Count == 0))
 				return;
@@ -567,21 +566,20 @@ namespace ALRATO.Views.AvaloniaUI
 
 			mCompletionWindow.Show();
 
-			// The host-supplied start and end values are passed to GetText as offset and length.
-			// The text found there picks the matching list item once the window is shown.
-			var text = mTextBox.Document.GetText(startOffset, endOffset);
+			// The host-supplied start and length give the fragment, whose text picks the matching
+			// list item once the window is shown.
+			var text = mTextBox.Document.GetText(startOffset, fragmentLength);
 			mCompletionWindow.CompletionList.SelectItem(text);
 		}
 
 		private void CompletionInsert(string completionText, out ISegment fragment, out string insertionText)
 		{
 			int startOffset;
-			int endOffset;
-			OnCompletionInsert(this, completionText, mTextBox.CaretOffset, out startOffset, out endOffset, out insertionText);
+			int fragmentLength;
+			OnCompletionInsert(this, completionText, mTextBox.CaretOffset, out startOffset, out fragmentLength, out insertionText);
 
-			// The host-supplied start and end values are passed to SimpleSegment as offset and
-			// length.
-			fragment = new SimpleSegment(startOffset, endOffset);
+			// The host-supplied start and length give the fragment that the item replaces.
+			fragment = new SimpleSegment(startOffset, fragmentLength);
 		}
 
 		/// <summary>

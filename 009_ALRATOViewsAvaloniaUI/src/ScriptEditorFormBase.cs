@@ -188,7 +188,7 @@ namespace ALRATO.Views.AvaloniaUI
         {
             // The executing tab may have been closed while the script ran. Its editor is then
             // touched only if it is still one of the open pages.
-            if (GetAllPages().Any(pageInfo => pageInfo.ScriptEditor == mExecutingScript))
+            if (mExecutingScript != null && GetAllPages().Any(pageInfo => pageInfo.ScriptEditor == mExecutingScript))
             {
                 mExecutingScript.SetErrorLine(error, lineIndex);
                 mExecutingScript.Navigate(lineIndex, 0);
@@ -210,7 +210,7 @@ namespace ALRATO.Views.AvaloniaUI
                 {
                     SetExecuteTime(time, withCaption);
                 }, DispatcherPriority.Background);
-            else
+            else if (withCaption || mExecuting)
             {
                 // N1 gives one decimal with the current culture's separators, for example 12.345 s
                 // becomes "12.3s" and 1234.56 s becomes "1,234.6s" in an English culture. The

@@ -43,9 +43,7 @@ namespace ALRATO.Views.AvaloniaUI
 			var regex = new Regex(autocompleteSearchPattern, RegexOptions.CultureInvariant);
 
 			var actualLength = 0;
-			// The loop stops one character before the end of the document, so the document's last
-			// character is never included in the fragment.
-			while (offset + actualLength < textEditor.Document.TextLength - 1)
+			while (offset + actualLength < textEditor.Document.TextLength)
 			{
 				if (!regex.IsMatch(textEditor.Document.GetCharAt(offset + actualLength).ToString()))
 					break;

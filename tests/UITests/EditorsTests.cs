@@ -99,6 +99,13 @@ namespace UITests
             Assert.Equal(1, grid.SelectedIndex);
             Assert.True(card.Children.OfType<CheckBox>().ElementAt(1).IsChecked);
             Assert.False(control.FindControl<Button>("dataEditorNext").IsEnabled);
+
+            view.AllowEdit = false;
+            grid.SelectedIndex = 0;
+            Assert.False(control.FindControl<MenuItem>("removeSelectedRow").IsVisible);
+            view.SetData(null);
+            Assert.Null(grid.ItemsSource);
+            Assert.False(control.FindControl<Button>("dataEditorAddRow").IsEnabled);
         }
 
         [AvaloniaFact]
@@ -245,6 +252,12 @@ namespace UITests
                 .GetField(nameof(LogViewControl.OnHyperlinkClicked), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(log);
             linkClicked(log, "Line 2:8:");
             Assert.Equal((1, 7), (pages[1].ScriptEditor.CursorLineIndex, pages[1].ScriptEditor.CursorColIndex));
+
+            view.ShowExecuteFromFileTab(3);
+            view.SetActiveTabId(3);
+            view.ExecuteStarted(string.Empty);
+            view.SetErrorLine("failed", 0);
+            view.ExecuteCompleted();
         }
 
         [AvaloniaFact]
@@ -302,7 +315,8 @@ namespace UITests
             var grid = ((Control)view).FindControl<DataGrid>("columnsGrid");
             Assert.Equal(new[] { "c blob", "b text" }, view.Fields.Select(f => f.Name + " " + f.DataType));
             grid.SelectedIndex = 0;
-            Assert.Equal(new[] { "c" }, selected);
+            grid.SelectedItem = null;
+            Assert.Equal(new[] { "c", null }, selected);
             view.RemoveField("c");
             Assert.Equal("b", Assert.Single(view.Fields).Name);
         }

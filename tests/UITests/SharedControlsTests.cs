@@ -60,10 +60,12 @@ namespace UITests
             Assert.NotNull(script.SaveLogToFileHint);
             var save = script.FindControl<SaveFileControl>("logFileBox");
             Assert.Equal("log", FileDialogHelper.FileDialogFilterFromString(save.Filter)[2].Extensions[0]);
-            string seen = null;
+            string seen = null, bound = null;
             save.SubscribeTextChanged(value => seen = value);
+            save.PropertyChanged += (_, e) => bound = e.Property == SaveFileControl.FileNameProperty ? (string)e.NewValue : bound;
             script.LogFileName.Text = "out.log";
             Assert.Equal("out.log", seen);
+            Assert.Equal("out.log", bound);
         }
 
         static string[] Captions(DualList list, string name) =>
@@ -93,8 +95,8 @@ namespace UITests
             var window = Show(log);
             var editor = log.FindControl<TextEditor>("textEditor");
             Assert.Equal("Log", editor.SyntaxHighlighting.Name);
-            log.AddHyperlinkPattern(@"line \d+");
-            log.AppendText("see line 12\n");
+            log.AddHyperlinkPattern(@"line \d+ failed");
+            log.AppendText("see line 12 failed\n");
             log.AppendError("boom");
             var textView = editor.TextArea.TextView;
             window.UpdateLayout();
@@ -104,7 +106,13 @@ namespace UITests
             log.OnHyperlinkClicked += (_, link) => clicked = link;
             var point = textView.GetVisualPosition(new TextViewPosition(1, 7), VisualYPosition.LineMiddle) - textView.ScrollOffset;
             window.MouseDown(textView.TranslatePoint(point, window).Value, MouseButton.Left);
-            Assert.Equal("line 12", clicked);
+            Assert.Equal("line 12 failed", clicked);
+            // The error colouring splits the link, and its "failed" part opens the same link.
+            clicked = null;
+            window.MouseUp(textView.TranslatePoint(point, window).Value, MouseButton.Left);
+            point = textView.GetVisualPosition(new TextViewPosition(1, 17), VisualYPosition.LineMiddle) - textView.ScrollOffset;
+            window.MouseDown(textView.TranslatePoint(point, window).Value, MouseButton.Left);
+            Assert.Equal("line 12 failed", clicked);
             log.LogText = "new";
             Click(log, "miSelectAll");
             Click(log, "miCopy");
@@ -177,6 +185,24 @@ namespace UITests
             window.KeyTextInput("u");
             window.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, "\r");
             Assert.Equal("users ", cql.ScriptText);
+            cql.ScriptText = "select users";
+            Assert.Equal(5, cql.FindControl<TextEditor>("textEditor").GetFragmentAfter(7, @"\w").Length);
+        }
+
+        private class ClosingDialog : DialogFormBase { }
+
+        [AvaloniaFact]
+        public void DialogForm_ClosedByTheUserAsksItsHandler_CloseViewDoesNot()
+        {
+            var dialog = new ClosingDialog();
+            int asked = 0;
+            dialog.OnClosePressed += (out bool ok) => { asked++; ok = false; };
+            dialog.Show();
+            dialog.Close();
+            Assert.True(dialog.IsVisible);
+            dialog.CloseView();
+            Assert.False(dialog.IsVisible);
+            Assert.Equal(1, asked);
         }
 
         [AvaloniaFact]

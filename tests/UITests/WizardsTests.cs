@@ -110,6 +110,9 @@ namespace UITests
             Dispatcher.UIThread.RunJobs();
             Assert.Equal("y", combos[0].SelectedItem);
             Assert.Single(changes);
+            view.SetColumns(new List<ImportFileViewField>(), new string[0]);
+            Assert.Empty(preview.Columns);
+            Assert.Empty(form.FindControl<DataGrid>("columnsMapGrid").ItemsSource.Cast<object>());
         }
 
         [AvaloniaFact]

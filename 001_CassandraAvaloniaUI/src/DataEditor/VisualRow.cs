@@ -89,7 +89,7 @@ namespace Cassandra.AvaloniaUI.DataEditor
             set
             {
                 mValues = value;
-                PropertyChanged?.Invoke(mValues, new PropertyChangedEventArgs(nameof(Values)));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Values)));
             }
         }
 

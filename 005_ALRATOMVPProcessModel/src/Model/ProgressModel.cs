@@ -167,7 +167,7 @@ namespace ALRATO.MVP.ProcessModel.Model
             {
                 mHasWarnings = true;
             }
-            OnMessage(message, isWarning);
+            OnMessage?.Invoke(message, isWarning);
         }
 
         /// <summary>
