@@ -109,7 +109,7 @@ public static class ValueConverter
 		{
 			// Values are indexed through IList, so udtData.Values must implement IList<object>.
 			string valueStr = RowValueToCql(((IList<object>)udtData.Values)[i], udtData.ValueTypeCodes[i], udtData.ValueColumnInfos[i]);
-			result.Append(indent + udtData.Names[i] + " : " + valueStr);
+			result.Append(indent + CassandraUtil.QuoteIdentIfNeeded(udtData.Names[i]) + " : " + valueStr);
 			if (i != udtData.Count - 1)
 				result.Append(",");
 			result.Append(newLine);

@@ -115,7 +115,8 @@ namespace ALRATO.Views.AvaloniaUI
       /// </summary>
       public void ClearSelection()
       {
-         var selected = mTree.SelectedItems;
+         // A copy, since clearing a node removes it from SelectedItems.
+         var selected = new ArrayList(mTree.SelectedItems);
          DBExplorerTreeNode focusedItem = GetFocusedNode();
          foreach (DBExplorerTreeNode item in selected)
          {

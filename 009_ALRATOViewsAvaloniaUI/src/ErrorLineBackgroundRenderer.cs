@@ -54,6 +54,9 @@ namespace ALRATO.Views.AvaloniaUI
             textView.EnsureVisualLines();
             foreach (ErrorInfo error in mErrors)
             {
+                // A line that the text no longer has, after an edit made it shorter, is not drawn.
+                if (error.LineIndex >= mTextEditor.Document.LineCount)
+                    continue;
                 DocumentLine line = mTextEditor.Document.GetLineByNumber(error.LineIndex + 1);
                 // Only the first rectangle is used, so on a wrapped line only its first row is
                 // painted. Lines with no rectangle are skipped.

@@ -171,11 +171,11 @@ public class ValueTests
 		Assert.Equal("{}", Cql(new Dictionary<string, int>(), ColumnTypeCode.Map, mapInfo));
 		var udt = new UdtData
 		{
-			Names = { "a", "b" }, Values = { 1, null },
+			Names = { "a", "Nick" }, Values = { 1, null },
 			ValueTypeCodes = { ColumnTypeCode.Int, ColumnTypeCode.Text }, ValueColumnInfos = { null, null }
 		};
-		Assert.Equal("{ a : 1, b : NULL }", Cql(udt, ColumnTypeCode.Udt));
-		Assert.Equal("{" + Environment.NewLine + "    a : 1," + Environment.NewLine + "    b : NULL" + Environment.NewLine + "}", ValueConverter.UdtToString(udt, true));
+		Assert.Equal("{ a : 1, \"Nick\" : NULL }", Cql(udt, ColumnTypeCode.Udt));
+		Assert.Equal("{" + Environment.NewLine + "    a : 1," + Environment.NewLine + "    \"Nick\" : NULL" + Environment.NewLine + "}", ValueConverter.UdtToString(udt, true));
 		var tuple = new TupleData { Values = { 1, "x" }, ValueTypeCodes = { ColumnTypeCode.Int, ColumnTypeCode.Ascii }, ValueColumnInfos = { null, null } };
 		Assert.Equal("(1,'x')", Cql(tuple, ColumnTypeCode.Tuple));
 	}

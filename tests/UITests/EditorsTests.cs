@@ -53,12 +53,13 @@ namespace UITests
                 new CqlColumn { Name = "id", TypeCode = ColumnTypeCode.Int },
                 new CqlColumn { Name = "name", TypeCode = ColumnTypeCode.Text },
                 new CqlColumn { Name = "data", TypeCode = ColumnTypeCode.Blob },
+                new CqlColumn { Name = "price", TypeCode = ColumnTypeCode.Decimal },
             };
             var dataSet = new CassandraDataSet(new[] { "id" }, new string[0]);
             dataSet.LoadData(new RowSet(columns, new[]
             {
-                new Row(1, "a", new byte[] { 1, 2 }),
-                new Row(2, null, null),
+                new Row(1, "a", new byte[] { 1, 2 }, 1.5m),
+                new Row(2, null, null, null),
             }), CancellationToken.None);
             return dataSet;
         }
@@ -85,7 +86,7 @@ namespace UITests
             var (view, control, _) = DataEditor();
             var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
             Assert.Equal("Rows queried: 2", control.FindControl<TextBlock>("dataEditorFetchedRows").Text);
-            Assert.Equal(new object[] { "id", "name", "data" }, grid.Columns.Select(c => c.Header));
+            Assert.Equal(new object[] { "id", "name", "data", "price" }, grid.Columns.Select(c => c.Header));
             Assert.Equal(2, grid.ItemsSource.Cast<object>().Count());
 
             control.FindControl<ToggleButton>("dataEditorCardView").IsChecked = true;
@@ -124,7 +125,7 @@ namespace UITests
             Assert.False(control.FindControl<Button>("dataEditorNext").IsEnabled);
 
             Click(control, "dataEditorApplyChanges");
-            Assert.Equal(new object[] { 1, "changed", new byte[] { 1, 2 } }, updated);
+            Assert.Equal(new object[] { 1, "changed", new byte[] { 1, 2 }, 1.5m }, updated);
             Assert.False(isNew);
             var grid = control.FindControl<DataGrid>("dataEditorDataGrid");
             Assert.Equal("changed", Values(grid.SelectedItem)[1]);
@@ -133,6 +134,9 @@ namespace UITests
             Click(control, "dataEditorCancelChanges");
             Assert.Equal("changed", name.Text);
             Assert.Equal(string.Empty, state.Text);
+            Click(control, "dataEditorNext");
+            Click(control, "dataEditorPrev");
+            Assert.Equal("1.5", card.Children.OfType<TextBox>().Last().Text);
 
             Click(control, "dataEditorAddRow");
             Assert.Equal("New row", state.Text);
@@ -140,7 +144,7 @@ namespace UITests
             Assert.True(id.IsEnabled);
             id.Value = 3;
             Click(control, "dataEditorApplyChanges");
-            Assert.Equal(new object[] { 3, DBNull.Value, DBNull.Value }, updated);
+            Assert.Equal(new object[] { 3, DBNull.Value, DBNull.Value, DBNull.Value }, updated);
             Assert.True(isNew);
             Assert.Equal(3, Values(grid.SelectedItem)[0]);
         }
@@ -179,12 +183,12 @@ namespace UITests
             grid.SelectAll();
             Click(control, "copyRowWithHeader");
             var clipboard = TopLevel.GetTopLevel(FormBase.gMainWindow).Clipboard;
-            Assert.Equal("id\tname\tdata" + Environment.NewLine + "1\t'a'\t0x0102" + Environment.NewLine + "2\tNULL\tNULL",
+            Assert.Equal("id\tname\tdata\tprice" + Environment.NewLine + "1\t'a'\t0x0102\t1.5" + Environment.NewLine + "2\tNULL\tNULL\tNULL",
                 clipboard.GetTextAsync().Result);
 
             Click(control, "pasteRow");
             Assert.Equal(2, pasted.Count);
-            Assert.Equal(new object[] { 2, DBNull.Value, DBNull.Value }, pasted[1]);
+            Assert.Equal(new object[] { 2, DBNull.Value, DBNull.Value, DBNull.Value }, pasted[1]);
             Assert.Equal(4, grid.ItemsSource.Cast<object>().Count());
         }
 

@@ -103,6 +103,11 @@ namespace UITests
             Assert.False(explorer.FindControl<Button>("bFindNext").IsEnabled);
             Click(explorer.FindControl<Button>("bFindPrev"));
             Assert.Same(users, focused);
+            var tree = explorer.FindControl<TreeView>("tree");
+            tree.SelectAll();
+            // Of the three, only users was selected through its node, so only it is cleared.
+            explorer.ClearSelection();
+            Assert.Equal(2, tree.SelectedItems.Count);
 
             var drop = new TestMenuCommand("Drop") { BeginGroup = true };
             explorer.SetPopupCommands(new MenuCommandList(new TestMenuCommand("Refresh"), drop));

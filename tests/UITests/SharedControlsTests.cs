@@ -145,6 +145,10 @@ namespace UITests
             Assert.Equal(new object[] { "Run", "Save" }, items.OfType<MenuItem>().Take(2).Select(i => i.Header));
             Assert.IsType<Separator>(items[2]);
             Assert.Equal("select a\nfrom t", cql.ScriptText);
+            cql.SetErrorLine("failed", 1);
+            cql.ScriptText = "select a";
+            Dispatcher.UIThread.RunJobs();
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
         }
 
         [AvaloniaFact]

@@ -147,6 +147,8 @@ namespace Cassandra.AvaloniaUI.DataEditor
                     AsNumericUpDownEditor.Value = (decimal) v6;
                 else if (value is float v7)
                     AsNumericUpDownEditor.Value = (decimal) v7;
+                else if (value is decimal v8)
+                    AsTextBoxEditor.Text = ValueConverter.DecimalToString(v8);
                 else if (value is byte[] v9)
                     SetBlobValue(v9);
             }

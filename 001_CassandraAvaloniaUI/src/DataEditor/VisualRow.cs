@@ -46,15 +46,13 @@ namespace Cassandra.AvaloniaUI.DataEditor
             object[] visualValues = new object[rowValues.Length];
 
             // The loop runs over the data set's columns while the array is sized by the row. A row
-            // must therefore have at least as many values as there are columns. Decimals become
-            // display strings, and values of unlisted types stay null.
+            // must therefore have at least as many values as there are columns. Values of unlisted
+            // types stay null.
             for (int i = 0; i < mDataSet.Columns.Count; i++)
             {
                 var value = rowValues[i];
 
-                if (value is decimal mvDecimal)
-                    visualValues[i] = ValueConverter.DecimalToString(mvDecimal);
-                else if (value is int || value is long || value is short
+                if (value is decimal || value is int || value is long || value is short
                                       || value is sbyte || value is bool || value is DBNull
                                       || value is string || value is byte[] || value is float || value is double)
                     visualValues[i] = value;
